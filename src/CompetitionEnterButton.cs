@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class CompetitionEnterButton : MonoBehaviour {
+	public CompetitionForm compForm;
+	
+	void OnClick() {
+		compForm.EnterButtonPressed();
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class DeselectButtonOnPress : MonoBehaviour {
+	void OnClick() {
+		UICamera.selectedObject = null;
+	}
+}

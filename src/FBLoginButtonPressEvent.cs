@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class FBLoginButtonPressEvent : MonoBehaviour {
+	public void OnClick() {
+		UCFacebook.Instance.OpenLoginPrompt();
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class FBLogoutButtonPressEvent : MonoBehaviour {
+	public void OnClick() {
+		UCFacebook.Instance.Logout();
+	}
+}

@@ -1,0 +1,42 @@
+using UnityEngine;
+
+public class LevelBoxPlayButton : MonoBehaviour
+{
+  LevelBox levelBox;
+  LevelBoxGroup levelBoxGroup;
+
+  /// <summary>
+  /// Walks from this transform up to the root; the topmost LevelBox and LevelBoxGroup found win,
+  /// since later hits overwrite earlier ones.
+  /// </summary>
+  void Start () 
+  {
+    for (Transform t = transform; t != null; t = t.parent)
+    {
+      LevelBox _tLevelBox = t.GetComponent<LevelBox>();
+      LevelBoxGroup _tLevelBoxGroup = t.GetComponent<LevelBoxGroup>();
+      
+      if (_tLevelBox != null)
+      {
+        levelBox = _tLevelBox;
+      }
+      if (_tLevelBoxGroup != null)
+      {
+        levelBoxGroup = _tLevelBoxGroup;
+      }
+    }
+  }
+
+  private void OnClick()
+  {
+    // Needs a LevelBox among the ancestors.
+    levelBox.StartLoadLevel();
+  }
+
+  private void OnSelect(bool selected)
+  {
+    if (selected)
+    {
+    }
+  }
+}
