@@ -40,6 +40,8 @@ public class Crackable : MonoBehaviour, IGMEventListener, IResettable {
 	
 	// Use this for initialization
 	void Start () {
+		difficulty = DIFFICULTY_NORMAL;
+		Reset();
 	}
 	
 	// Update is called once per frame
@@ -94,8 +96,7 @@ public class Crackable : MonoBehaviour, IGMEventListener, IResettable {
 	}
 	
 	public void ButtonPressed(SafeButton sButton) {
-		// Needs safeButtons set up by Reset first; pressing again after completion indexes past
-		// the end and throws.
+		// Pressing again after completion indexes past the end and throws.
 		if (safeButtons[currentIdx] == sButton) {
 			// correct
 			currentIdx++;

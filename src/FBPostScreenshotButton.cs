@@ -7,6 +7,7 @@ public class FBPostScreenshotButton : MonoBehaviour, IGMEventListener
 	private bool waitingForPermissions;
 	
 	public void OnEnable() {
+		GameManager.Instance.RegisterIGMEventListener(this);
 		if (!GameManager.Instance.ActiveLevelPlayer.HasPostedLevelTimeToFacebook) {
 			UILabel label = GetComponentInChildren<UILabel>();
 			if (label) {
@@ -20,6 +21,10 @@ public class FBPostScreenshotButton : MonoBehaviour, IGMEventListener
 				button.isEnabled = false;
 			}
 		}
+	}
+	
+	void OnDestroy() {
+		GameManager.DeregisterIGMEventListener(this);
 	}
 	
 	public void OnClick()

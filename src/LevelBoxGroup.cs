@@ -271,6 +271,18 @@ public class LevelBoxGroup : MonoBehaviour, IGMEventListener
 			// highest unlocked id; with nothing completed only level 0 is open.
 			int highestCompletedLevel = PlayerPrefs.GetInt(desktopLevelsCompletedKey, -1) + 1;
 			
+			if(!packEnabled)
+			{
+				// "B" sorts the purchase box before the pack's "L" level boxes.
+				GameObject purchaseBoxObject = Object.Instantiate(levelPackPurchaseBoxPrefab) as GameObject;
+				purchaseBoxObject.transform.parent = levelBoxParent;
+				purchaseBoxObject.transform.localPosition = Vector3.zero;
+				purchaseBoxObject.name = "P" + packId + "Buy";
+				LevelPackPurchaseBox purchaseBox = purchaseBoxObject.GetComponent<LevelPackPurchaseBox>();
+				purchaseBox.Populate(packId, levelCollection.Packs[p].Name, levelCollection.Packs[p].Description, levelCollection.Packs[p].ImagePath, levelCollection.Packs[p].PurchaseId);
+				levelPackPurchaseBoxes.Add(purchaseBox);
+			}
+			
 			for(int l = 0; l < levelCollection.Packs[p].Levels.Length; l++)
 			{
 				int levelId = levelCollection.Packs[p].Levels[l].Id;
@@ -291,6 +303,11 @@ public class LevelBoxGroup : MonoBehaviour, IGMEventListener
 				{
 					bool levelUnlocked = levelCollection.Packs[p].Levels[l].Id <= highestCompletedLevel;
 					
+					if(!levelUnlocked || !packEnabled)
+					{
+						levelBox.PopulateLocked(packId, levelCollection.Packs[p].Name);
+					}
+					else
 					levelBox.Populate(
 						packId,
 						levelCollection.Packs[p].Name,

@@ -251,6 +251,7 @@ public class LevelPlayer : MonoBehaviour, IGMEventListener {
 		GameObject playerGO = (GameObject) Instantiate(playerCharacterPrefab, playerPos + raiseY, Quaternion.identity);
 		playerGO.name = "Player";
 		playerCharacter = playerGO.GetComponent<PlayerCharacter>();
+		ActivePlayerCharacter = playerCharacter;
 		playerCam.target = playerCharacter.transform;
 		
 		// The treasure count is reset from the scene on each call, and TreasurePickedUp counts
@@ -479,7 +480,7 @@ public class LevelPlayer : MonoBehaviour, IGMEventListener {
 		
 		// Only the highest level index per pack is kept, so replaying an earlier level never
 		// lowers it.
-		if(selectedLevel > PlayerPrefs.GetInt(key, 0))
+		if(selectedLevel > PlayerPrefs.GetInt(key, -1))
 		{
 			PlayerPrefs.SetInt(key, selectedLevel);
 		}

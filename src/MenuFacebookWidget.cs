@@ -64,10 +64,9 @@ public class MenuFacebookWidget : MonoBehaviour, IGMEventListener
   }
 
   /// <summary>
-  /// Unity calls OnEnable, not OnEnabled, so this never runs and the first frame's delta counts
-  /// from 0.
+  /// Restarts the real-time delta so the first frame after enabling does not count the time away.
   /// </summary>
-  void OnEnabled()
+  void OnEnable()
   {
     prevRealTimeSinceStartup = Time.realtimeSinceStartup;
   }

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Fades the menu out, then after the delay stores levelId and loads the level player scene.
+/// Fades the menu out, then after the delay stores the level as play_levelid and loads the level player scene.
 /// </summary>
 public class MenuLevelLoader : MonoBehaviour
 {
@@ -35,7 +35,7 @@ public class MenuLevelLoader : MonoBehaviour
 
     if (loadDelay <= 0.0f)
     {
-      PlayerPrefs.SetInt("levelId", levelId);
+      PlayerPrefs.SetInt("play_levelid", levelId);
       Application.LoadLevel("LevelPlayer_Promo");
     }
 	}

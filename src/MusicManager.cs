@@ -126,9 +126,8 @@ public class MusicManager : MonoBehaviour, IGMEventListener {
 		for (int i = 0; i < this.sfxSources.Count; i++) {
 			if (!this.sfxSources[i].isPlaying) {
 				Destroy(this.sfxSources[i]);
-				// sfxVolumes is not shrunk here, so after a removal its indices no longer line up
-				// with sfxSources.
 				this.sfxSources.RemoveAt(i);
+				this.sfxVolumes.RemoveAt(i);
 				i--;
 			}
 		}

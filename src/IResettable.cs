@@ -1,0 +1,6 @@
+/// <summary>
+/// Something in a level that goes back to its starting state when a level (re)starts.
+/// </summary>
+public interface IResettable {
+	void Reset();
+}

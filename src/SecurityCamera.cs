@@ -1,0 +1,5 @@
+/// <summary>
+/// A security camera the editor places.
+/// </summary>
+public class SecurityCamera : Security {
+}

@@ -1,0 +1,172 @@
+// Stand-in for UnityEngine.GameObject (Unity engine): a named, layered object holding components, active or
+// not; activation sends the components' Awake/OnEnable/OnDisable through Host.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+
+namespace UnityEngine
+{
+	public sealed class GameObject : Object
+	{
+		internal readonly List<Component> components = new List<Component>();
+		internal bool activeSelf0 = true, prefab, keep;
+		Transform trans;
+		public string tag = "Untagged";
+		public int layer;
+
+		public GameObject() : this("New Game Object") { }
+		public GameObject(string name, params Type[] components)
+		{
+			this.name = name;
+			trans = new Transform();
+			trans.go = this;
+			this.components.Add(trans);
+			Host.objects.Add(this);
+			foreach (Type t in components) AddComponent(t);
+		}
+
+		public Transform transform { get { return trans; } }
+		public GameObject gameObject { get { return this; } }
+		public bool activeSelf { get { return activeSelf0; } }
+		public bool activeInHierarchy
+		{
+			get { return activeSelf0 && (trans.parent0 == null || trans.parent0.gameObject.activeInHierarchy); }
+		}
+		// Obsolete alias: reads the state in the hierarchy, sets like SetActive.
+		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
+
+		public void SetActive(bool value)
+		{
+			if (activeSelf0 == value) return;
+			activeSelf0 = value;
+			Host.Refresh(this);
+		}
+
+		public void SetActiveRecursively(bool state)
+		{
+			foreach (Transform child in trans.children.ToArray()) child.gameObject.SetActiveRecursively(state);
+			SetActive(state);
+		}
+
+		public bool CompareTag(string t) { return tag == t; }
+
+		public Renderer renderer { get { return GetComponent<Renderer>(); } }
+		public Collider collider { get { return GetComponent<Collider>(); } }
+		public Camera camera { get { return GetComponent<Camera>(); } }
+		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
+
+		internal static Component NewComponent(Type t)
+		{
+			if (t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+				return (Component)Activator.CreateInstance(t, true);
+			return (Component)RuntimeHelpers.GetUninitializedObject(t);
+		}
+
+		public Component AddComponent(Type t)
+		{
+			if (t == typeof(Transform) || !typeof(Component).IsAssignableFrom(t) || t.IsAbstract) {
+				Debug.LogError("AddComponent: cannot add " + t);
+				return null;
+			}
+			foreach (RequireComponent r in t.GetCustomAttributes(typeof(RequireComponent), true))
+				if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
+			Component c = NewComponent(t);
+			c.go = this;
+			components.Add(c);
+			if (c is Behaviour) Host.Added((Behaviour)c);
+			return c;
+		}
+		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+		public Component AddComponent(string className)
+		{
+			Type t = Host.FindType(className);
+			if (t == null) {
+				Debug.LogError("AddComponent: no class named " + className);
+				return null;
+			}
+			return AddComponent(t);
+		}
+
+		public Component GetComponent(Type type)
+		{
+			foreach (Component c in components)
+				if (type.IsInstanceOfType(c) && !c.destroyed) return c;
+			return null;
+		}
+		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+		public Component GetComponent(string type)
+		{
+			Type t = Host.FindType(type);
+			return t == null ? null : GetComponent(t);
+		}
+
+		public Component[] GetComponents(Type type) { return Typed(type, Gather(type, false, false)); }
+		public T[] GetComponents<T>() { return Typed<T>(Gather(typeof(T), false, false)); }
+
+		public Component GetComponentInChildren(Type type)
+		{
+			List<Component> all = Gather(type, true, false);
+			return all.Count > 0 ? all[0] : null;
+		}
+		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T)); }
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return Typed(type, Gather(type, true, includeInactive)); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return Typed<T>(Gather(typeof(T), true, includeInactive)); }
+
+		// An array of the asked element type, so that casts like (Guard[]) work.
+		static Component[] Typed(Type type, List<Component> found)
+		{
+			Array arr = Array.CreateInstance(typeof(Component).IsAssignableFrom(type) ? type : typeof(Component), found.Count);
+			for (int i = 0; i < found.Count; i++) arr.SetValue(found[i], i);
+			return (Component[])arr;
+		}
+		static T[] Typed<T>(List<Component> found)
+		{
+			var arr = new T[found.Count];
+			for (int i = 0; i < found.Count; i++) arr[i] = (T)(object)found[i];
+			return arr;
+		}
+
+		// Components of the type on this object (and its children, depth first; inactive ones skipped
+		// unless asked).
+		List<Component> Gather(Type type, bool children, bool includeInactive, List<Component> found = null)
+		{
+			found = found ?? new List<Component>();
+			if (children && !includeInactive && !activeInHierarchy) return found;
+			foreach (Component c in components)
+				if (type.IsInstanceOfType(c) && !c.destroyed) found.Add(c);
+			if (children)
+				foreach (Transform child in trans.children) child.gameObject.Gather(type, true, includeInactive, found);
+			return found;
+		}
+
+		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		{
+			bool received = false;
+			foreach (Component c in components.ToArray())
+				if (c is MonoBehaviour && !c.destroyed) received |= Host.Send((Behaviour)c, methodName, value);
+			if (!received && options == SendMessageOptions.RequireReceiver)
+				Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
+		}
+		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
+
+		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+		{
+			SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
+			foreach (Transform child in trans.children.ToArray()) child.gameObject.BroadcastMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
+		}
+
+		// Finds an active scene object by name (a path "a/b" names a child).
+		public static GameObject Find(string name)
+		{
+			string[] parts = name.Trim('/').Split('/');
+			foreach (GameObject go in Host.objects.ToArray()) {
+				if (go.destroyed || !go.activeInHierarchy || go.name != parts[0] || (name.StartsWith("/") && go.trans.parent0 != null)) continue;
+				Transform t = go.trans;
+				for (int i = 1; i < parts.Length && t != null; i++) t = t.Find(parts[i]);
+				if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+			}
+			return null;
+		}
+	}
+}

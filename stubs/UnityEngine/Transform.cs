@@ -1,0 +1,129 @@
+// Stand-in for UnityEngine.Transform (Unity engine): position hierarchy by translation only (a child's
+// position is its parent's plus its local position); scales multiply for lossyScale; rotations compose.
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Transform : Component, IEnumerable
+	{
+		internal Transform parent0;
+		internal readonly List<Transform> children = new List<Transform>();
+		public Vector3 localPosition;
+		public Quaternion localRotation = Quaternion.identity;
+		public Vector3 localScale = Vector3.one;
+
+		internal Transform() { }
+
+		public Vector3 position
+		{
+			get { return parent0 == null ? localPosition : parent0.position + localPosition; }
+			set { localPosition = parent0 == null ? value : value - parent0.position; }
+		}
+
+		public Quaternion rotation
+		{
+			get { return parent0 == null ? localRotation : parent0.rotation * localRotation; }
+			set { localRotation = parent0 == null ? value : Quaternion.Inverse(parent0.rotation) * value; }
+		}
+
+		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
+
+		public Vector3 lossyScale
+		{
+			get { return parent0 == null ? localScale : Vector3.Scale(parent0.lossyScale, localScale); }
+		}
+
+		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
+		public Vector3 right { get { return rotation * Vector3.right; } }
+		public Vector3 up
+		{
+			get { return rotation * Vector3.up; }
+			// Turns the object the shortest way so that its up points along value.
+			set {
+				Vector3 from = up, to = value.normalized;
+				Vector3 axis = Vector3.Cross(from, to);
+				float dot = Mathf.Clamp(Vector3.Dot(from, to), -1f, 1f);
+				if (axis.sqrMagnitude < 1e-10f) axis = dot > 0 ? Vector3.up : Vector3.Cross(from, Vector3.right).sqrMagnitude > 1e-6f ? Vector3.Cross(from, Vector3.right) : Vector3.Cross(from, Vector3.forward);
+				rotation = Quaternion.AngleAxis((float)System.Math.Acos(dot) * Mathf.Rad2Deg, axis) * rotation;
+			}
+		}
+
+		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
+		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+		{
+			Vector3 dir = worldPosition - position;
+			if (dir.sqrMagnitude > 1e-10f) rotation = Quaternion.LookRotation(dir, worldUp);
+		}
+		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
+
+		public void Translate(Vector3 translation) { position += rotation * translation; }
+		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
+		public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
+		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
+
+		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
+		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
+
+		// Setting the parent keeps the world position and scale, as Unity does.
+		public Transform parent
+		{
+			get { return parent0; }
+			set {
+				if (value == parent0) return;
+				for (Transform t = value; t != null; t = t.parent0)
+					if (t == this) { Debug.LogError("Cannot parent " + name + " under itself"); return; }
+				Vector3 pos = position, scale = lossyScale;
+				Quaternion rot = rotation;
+				SetParentRaw(value);
+				position = pos;
+				rotation = rot;
+				if (value != null) {
+					Vector3 ps = value.lossyScale;
+					localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+				} else localScale = scale;
+				Host.Refresh(go);
+			}
+		}
+
+		static float Div(float a, float b) { return b == 0 ? a : a / b; }
+
+		internal void SetParentRaw(Transform p)
+		{
+			if (parent0 != null) parent0.children.Remove(this);
+			parent0 = p;
+			if (p != null) p.children.Add(this);
+		}
+
+		public Transform root { get { return parent0 == null ? this : parent0.root; } }
+		public int childCount { get { return children.Count; } }
+		public Transform GetChild(int index) { return children[index]; }
+		public bool IsChildOf(Transform p)
+		{
+			for (Transform t = this; t != null; t = t.parent0) if (t == p) return true;
+			return false;
+		}
+		public void DetachChildren()
+		{
+			foreach (Transform c in children.ToArray()) c.parent = null;
+		}
+
+		// A child by name, or a path "a/b" of children; inactive ones too.
+		public Transform Find(string name)
+		{
+			Transform t = this;
+			foreach (string part in name.Split('/')) {
+				Transform next = null;
+				foreach (Transform c in t.children)
+					if (c.name == part && !c.destroyed) { next = c; break; }
+				if (next == null) return null;
+				t = next;
+			}
+			return t;
+		}
+		public Transform FindChild(string name) { return Find(name); }
+
+		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
+	}
+}
