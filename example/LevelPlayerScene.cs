@@ -79,6 +79,8 @@ public static class LevelPlayerScene {
 		Make("LoadingBar", loading.transform, typeof(UISlider), typeof(LevelLoadProgress));
 
 		Make("LevelPlayer", null, typeof(LevelPlayer));
+		// Replays a competition entry's path (its entry is fixed in LevelPathPlayer).
+		Make("PathGhost", null, typeof(MeshRenderer), typeof(LevelPathPlayer));
 
 		GameObject play = Panel("PlayPanel", ui, false);
 		Label("Clock", play.transform, "00:00.00").gameObject.AddComponent<ClockCounter>();

@@ -22,41 +22,41 @@ public static class MainMenuScene {
 		return go;
 	}
 
-	static UILabel Label(GameObject parent, string name, string text, float y = 0) {
-		UILabel label = Obj(name, parent, 0, y).AddComponent<UILabel>();
+	static UILabel Label(GameObject parent, string name, string text) {
+		UILabel label = Obj(name, parent).AddComponent<UILabel>();
 		label.text = text;
 		return label;
 	}
 
 	// A button carries its own label, as MenuBoxButton and the Facebook widget read it.
-	static GameObject Button(GameObject parent, string name, string text, float y = 0) {
-		GameObject go = Label(parent, name, text, y).gameObject;
+	static GameObject Button(GameObject parent, string name, string text) {
+		GameObject go = Label(parent, name, text).gameObject;
 		go.AddComponent<UIButton>();
 		return go;
 	}
 
-	static UISprite SpriteButton(GameObject parent, string name, float y) {
-		GameObject go = Obj(name, parent, 0, y);
+	static UISprite SpriteButton(GameObject parent, string name) {
+		GameObject go = Obj(name, parent);
 		go.AddComponent<UIButton>();
 		UISprite sprite = go.AddComponent<UISprite>();
 		sprite.spriteName = "worldicon";
 		return sprite;
 	}
 
-	static MenuBoxButton BoxButton(GameObject box, string name, string text, MenuBoxButton.Action action, float y) {
-		MenuBoxButton b = Button(box, name, text, y).AddComponent<MenuBoxButton>();
+	static MenuBoxButton BoxButton(GameObject box, string name, string text, MenuBoxButton.Action action) {
+		MenuBoxButton b = Button(box, name, text).AddComponent<MenuBoxButton>();
 		b.actionType = action;
 		return b;
 	}
 
-	static GameObject OpenButton(GameObject box, string name, string text, MenuBox target, float y) {
-		MenuBoxButton b = BoxButton(box, name, text, MenuBoxButton.Action.OpenMenuBox, y);
+	static GameObject OpenButton(GameObject box, string name, string text, MenuBox target) {
+		MenuBoxButton b = BoxButton(box, name, text, MenuBoxButton.Action.OpenMenuBox);
 		b.actionTarget = target.transform;
 		return b.gameObject;
 	}
 
-	static GameObject EventButton(GameObject parent, string name, string text, string eventName, float cooldown, float y) {
-		GameObject go = Button(parent, name, text, y);
+	static GameObject EventButton(GameObject parent, string name, string text, string eventName, float cooldown) {
+		GameObject go = Button(parent, name, text);
 		ButtonPressEvent e = go.AddComponent<ButtonPressEvent>();
 		e.eventString = eventName;
 		e.buttonCooldownOnClick = cooldown;
@@ -79,29 +79,34 @@ public static class MainMenuScene {
 		t.actionTarget = target != null ? target.transform : null;
 	}
 
+	// Three rows of friends' best times, filled by MainMenuHighScoreList while its group is shown.
+	static MainMenuHighScoreList ScoreList(GameObject group, string prefix) {
+		MainMenuHighScoreList list = group.AddComponent<MainMenuHighScoreList>();
+		list.nameLabels = new UILabel[3];
+		list.timeLabels = new UILabel[3];
+		for (int i = 0; i < 3; i++) {
+			list.nameLabels[i] = Label(group, "Label (" + prefix + " Name " + (i + 1) + ")", "");
+			list.timeLabels[i] = Label(group, "Label (" + prefix + " Time " + (i + 1) + ")", "");
+		}
+		return list;
+	}
+
 	static GameObject BuildLevelBox() {
 		GameObject go = Obj("LevelBox", null);
 		go.AddComponent<UIDragPanelContents>();
 		LevelBox box = go.AddComponent<LevelBox>();
 		box.contentGroupObject = Obj("Content", go);
 		box.infoGroup = Obj("Info", box.contentGroupObject);
-		box.packLabel = Label(box.infoGroup, "Label (Pack)", "", 120);
-		box.nameLabel = Label(box.infoGroup, "Label (Level Name)", "", 90);
-		box.imageTexture = Obj("Texture (Level Image)", box.infoGroup, 0, 20).AddComponent<UITexture>();
-		box.descriptionLabel = Label(box.infoGroup, "Label (Description)", "", -50);
-		box.winTimeLabel = Label(box.infoGroup, "Label (Best Time)", "--", -90);
+		box.packLabel = Label(box.infoGroup, "Label (Pack)", "");
+		box.nameLabel = Label(box.infoGroup, "Label (Level Name)", "");
+		box.imageTexture = Obj("Texture (Level Image)", box.infoGroup).AddComponent<UITexture>();
+		box.descriptionLabel = Label(box.infoGroup, "Label (Description)", "");
+		box.winTimeLabel = Label(box.infoGroup, "Label (Best Time)", "--");
 		box.highScoresGroup = Obj("HighScores", box.contentGroupObject);
-		MainMenuHighScoreList list = box.highScoresGroup.AddComponent<MainMenuHighScoreList>();
-		list.nameLabels = new UILabel[3];
-		list.timeLabels = new UILabel[3];
-		for (int i = 0; i < 3; i++) {
-			list.nameLabels[i] = Label(box.highScoresGroup, "Label (Score Name " + (i + 1) + ")", "", 60 - i * 30);
-			list.timeLabels[i] = Label(box.highScoresGroup, "Label (Score Time " + (i + 1) + ")", "", 60 - i * 30);
-		}
-		box.highScoreList = list;
+		box.highScoreList = ScoreList(box.highScoresGroup, "Score");
 		box.highScoresGroup.SetActive(false);
 		// LevelBox.Start appends the box's name ("P0L03").
-		GameObject play = Button(box.contentGroupObject, "Button (Play Level) ", "Play", -130);
+		GameObject play = Button(box.contentGroupObject, "Button (Play Level) ", "Play");
 		play.AddComponent<LevelBoxPlayButton>();
 		box.playButton = play.GetComponent<UIButton>();
 		return go;
@@ -110,15 +115,15 @@ public static class MainMenuScene {
 	static GameObject BuildPurchaseBox() {
 		GameObject go = Obj("PackPurchaseBox", null);
 		LevelPackPurchaseBox box = go.AddComponent<LevelPackPurchaseBox>();
-		box.nameLabel = Label(go, "Label (Pack Name)", "", 90);
-		box.imageTexture = Obj("Texture (Pack Image)", go, 0, 20).AddComponent<UITexture>();
-		box.descriptionLabel = Label(go, "Label (Pack Description)", "", -50);
-		Button(go, "Button (Buy Pack)", "Buy", -130).AddComponent<LevelPackBuyButton>();
+		box.nameLabel = Label(go, "Label (Pack Name)", "");
+		box.imageTexture = Obj("Texture (Pack Image)", go).AddComponent<UITexture>();
+		box.descriptionLabel = Label(go, "Label (Pack Description)", "");
+		Button(go, "Button (Buy Pack)", "Buy").AddComponent<LevelPackBuyButton>();
 		return go;
 	}
 
 	static void Build() {
-		Obj("_MainCamera", null, 0, 0, -10).AddComponent<Camera>();
+		Obj("_MainCamera", null).AddComponent<Camera>();
 		Obj("FramerateController", null).AddComponent<FramerateController>();
 		Obj("VolumeController", null).AddComponent<VolumeController>();
 		// Made before the starter, so MusicManager.Instance finds it awake (each scene holds its own).
@@ -167,15 +172,15 @@ public static class MainMenuScene {
 
 		Timer(top, "MenuBoxOpened", MenuBoxEventTimer.EventAction.MenuFadeIn, 0, null);
 		GameObject t = top.gameObject;
-		top.defaultButton = OpenButton(t, "Button (Levels)", "Play", levels, 150).GetComponent<UIButton>();
-		OpenButton(t, "Button (Level Info)", "Level info", info, 110);
-		OpenButton(t, "Button (Instructions)", "How to play", help, 70);
-		BoxButton(t, "Button (Level Editor)", "Level editor", MenuBoxButton.Action.LoadLevelByName, 30).actionArgumentString = "LevelEditor";
-		EventButton(t, "Button (Credits)", "Credits", "CreditsPanel_In", 1, -10).AddComponent<DeselectButtonOnPress>();
-		Button(t, "Button (Restore Purchases)", "Restore purchases", -50).AddComponent<CheckPurchasesButtonPressed>();
-		Button(t, "Button (FB Login)", "Facebook log in", -90).AddComponent<FBLoginButtonPressEvent>();
-		Button(t, "Button (FB Logout)", "Facebook log out", -130).AddComponent<FBLogoutButtonPressEvent>();
-		Button(t, "Button (FB Test Message)", "Post test message", -170).AddComponent<FBPostTestMessageButtonPressEvent>();
+		top.defaultButton = OpenButton(t, "Button (Levels)", "Play", levels).GetComponent<UIButton>();
+		OpenButton(t, "Button (Level Info)", "Level info", info);
+		OpenButton(t, "Button (Instructions)", "How to play", help);
+		BoxButton(t, "Button (Level Editor)", "Level editor", MenuBoxButton.Action.LoadLevelByName).actionArgumentString = "LevelEditor";
+		EventButton(t, "Button (Credits)", "Credits", "CreditsPanel_In", 1).AddComponent<DeselectButtonOnPress>();
+		Button(t, "Button (Restore Purchases)", "Restore purchases").AddComponent<CheckPurchasesButtonPressed>();
+		Button(t, "Button (FB Login)", "Facebook log in").AddComponent<FBLoginButtonPressEvent>();
+		Button(t, "Button (FB Logout)", "Facebook log out").AddComponent<FBLogoutButtonPressEvent>();
+		Button(t, "Button (FB Test Message)", "Post test message").AddComponent<FBPostTestMessageButtonPressEvent>();
 
 		// Carousel: LevelBoxGroup sits where the panel's view centre is (the panel is clamped to z -20).
 		LevelBoxGroup group = Obj("LevelCarousel", levels.gameObject, 0, 0, -20).AddComponent<LevelBoxGroup>();
@@ -189,36 +194,37 @@ public static class MainMenuScene {
 		group.levelBoxParent = grid.transform;
 		group.levelBoxPrefab = levelBoxPrefab;
 		group.levelPackPurchaseBoxPrefab = purchaseBoxPrefab;
-		UISprite scores = SpriteButton(levels.gameObject, "Button (Scores)", -200);
+		UISprite scores = SpriteButton(levels.gameObject, "Button (Scores)");
 		LevelBoxModeSwitchButton mode = scores.gameObject.AddComponent<LevelBoxModeSwitchButton>();
 		mode.levelBoxGroup = group;
 		mode.sprite = scores;
-		OpenButton(levels.gameObject, "Button (Levels Back)", "Back", top, -240);
+		OpenButton(levels.gameObject, "Button (Levels Back)", "Back", top);
 
 		// Level info panel: three level buttons select a level; the mode button swaps info and scores.
 		LevelInfoGUI infoGui = Obj("LevelInfo", info.gameObject).AddComponent<LevelInfoGUI>();
 		GameObject infoGroup = Obj("Info", infoGui.gameObject);
-		infoGui.levelTitleLabel = Label(infoGroup, "Label (Info Title)", "", 150);
-		infoGui.levelUITexture = Obj("Texture (Info Image)", infoGroup, 0, 80).AddComponent<UITexture>();
-		infoGui.levelDescriptionLabel = Label(infoGroup, "Label (Info Description)", "", 0);
-		infoGui.levelCountLabel = Label(infoGroup, "Label (Levels Unlocked)", "", -40);
+		infoGui.levelTitleLabel = Label(infoGroup, "Label (Info Title)", "");
+		infoGui.levelUITexture = Obj("Texture (Info Image)", infoGroup).AddComponent<UITexture>();
+		infoGui.levelDescriptionLabel = Label(infoGroup, "Label (Info Description)", "");
+		infoGui.levelCountLabel = Label(infoGroup, "Label (Levels Unlocked)", "");
 		GameObject scoreGroup = Obj("HighScores", infoGui.gameObject);
-		infoGui.levelScoreLabel = Label(scoreGroup, "Label (Info Scores)", "", 150);
+		infoGui.levelScoreLabel = Label(scoreGroup, "Label (Info Scores)", "");
+		ScoreList(scoreGroup, "Info Score");
 		scoreGroup.SetActive(false);
 		string[] names = { "First Steps", "The Corridor", "Two Guards" };
 		infoGui.levelButtons = new GameObject[names.Length];
 		for (int i = 0; i < names.Length; i++) {
-			MenuBoxButton b = BoxButton(info.gameObject, "Button (Level " + (i + 1) + ")", names[i], MenuBoxButton.Action.SelectLevel, -80 - i * 30);
+			MenuBoxButton b = BoxButton(info.gameObject, "Button (Level " + (i + 1) + ")", names[i], MenuBoxButton.Action.SelectLevel);
 			b.actionArgumentInt = i;
 			infoGui.levelButtons[i] = b.gameObject;
 		}
-		UISprite infoMode = SpriteButton(info.gameObject, "Button (Info Mode)", -180);
+		UISprite infoMode = SpriteButton(info.gameObject, "Button (Info Mode)");
 		LevelInfoGUIModeSwitchButton infoSwitch = infoMode.gameObject.AddComponent<LevelInfoGUIModeSwitchButton>();
 		infoSwitch.infoGroup = infoGroup;
 		infoSwitch.highScoresGroup = scoreGroup;
 		infoSwitch.sprite = infoMode;
-		BoxButton(info.gameObject, "Button (Play Selected)", "Play", MenuBoxButton.Action.LoadSelectedLevel, -210);
-		OpenButton(info.gameObject, "Button (Level Info Back)", "Back", top, -240);
+		BoxButton(info.gameObject, "Button (Play Selected)", "Play", MenuBoxButton.Action.LoadSelectedLevel);
+		OpenButton(info.gameObject, "Button (Level Info Back)", "Back", top);
 
 		// Instructions: three pages in a centred panel, paged by "Joy1 Axis 1".
 		GameObject help1 = Obj("Instructions", help.gameObject);
@@ -235,7 +241,7 @@ public static class MainMenuScene {
 			page.AddComponent<UIDragPanelContents>();
 			page.AddComponent<UILabel>().text = pages[i];
 		}
-		OpenButton(help.gameObject, "Button (Instructions Back)", "Back", top, -240);
+		OpenButton(help.gameObject, "Button (Instructions Back)", "Back", top);
 
 		// Credits: off screen to the left until "CreditsPanel_In".
 		GameObject credits = Obj("CreditsPanel", root, -641);
@@ -244,19 +250,19 @@ public static class MainMenuScene {
 		creditsScroll.AddComponent<UIPanel>().clipRange = new Vector4(0, 0, 600, 400);
 		credits.AddComponent<CreditsBox>().dragPanel = creditsScroll.AddComponent<UIDraggablePanel>();
 		Label(creditsScroll, "Label (Credits)", "Design, code, art and sound: the studio team.");
-		EventButton(credits, "Button (Close Credits)", "Close", "CreditsPanel_Out", 1, -240).AddComponent<DeselectButtonOnPress>();
+		EventButton(credits, "Button (Close Credits)", "Close", "CreditsPanel_Out", 1).AddComponent<DeselectButtonOnPress>();
 
 		// Facebook widget with its privacy prompt.
 		MenuFacebookWidget fb = Obj("FacebookWidget", root, 0, 300).AddComponent<MenuFacebookWidget>();
 		fb.box = Obj("Sprite (Facebook Box)", fb.gameObject).AddComponent<UISprite>();
-		fb.nameLabel = Label(fb.gameObject, "Label (Facebook Name)", "", 20);
-		GameObject login = Button(fb.gameObject, "Button (Facebook Login)", "Log in", -20);
+		fb.nameLabel = Label(fb.gameObject, "Label (Facebook Name)", "");
+		GameObject login = Button(fb.gameObject, "Button (Facebook Login)", "Log in");
 		login.AddComponent<MenuFacebookLoginButton>();
 		fb.buttonLabel = login.GetComponent<UILabel>();
-		EventButton(fb.gameObject, "Button (Close Facebook)", "X", "FacebookWidgetClose", 0, 40);
+		EventButton(fb.gameObject, "Button (Close Facebook)", "X", "FacebookWidgetClose", 0);
 		fb.privacyGroup = Obj("PrivacyGroup", fb.gameObject, -440, -80);
 		fb.privacyPromptText = Label(fb.privacyGroup, "Label (Privacy Prompt)", "By logging in to Facebook you agree to the privacy policy.");
-		Button(fb.privacyGroup, "Button (Agree Policy)", "Agree", -40).AddComponent<MenuFacebookPolicyAgree>();
-		Button(fb.privacyGroup, "Button (View Policy)", "View policy", -80).AddComponent<MenuFacebookViewPolicy>();
+		Button(fb.privacyGroup, "Button (Agree Policy)", "Agree").AddComponent<MenuFacebookPolicyAgree>();
+		Button(fb.privacyGroup, "Button (View Policy)", "View policy").AddComponent<MenuFacebookViewPolicy>();
 	}
 }

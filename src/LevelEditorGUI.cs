@@ -44,7 +44,7 @@ public class LevelEditorGUI : MonoBehaviour
 	/// <summary>
 	/// Deselects the old selection and selects the new one; null selects nothing.
 	/// </summary>
-	public void ChangeSelection(ISelectEditable newSelection)
+	private void ChangeSelection(ISelectEditable newSelection)
 	{
 		if(selected != null && !(selected is Object && (Object) selected == null))
 		{

@@ -60,7 +60,10 @@ namespace UnityEngine
 		{
 			if (t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
 				return (Component)Activator.CreateInstance(t, true);
-			return (Component)RuntimeHelpers.GetUninitializedObject(t);
+			// No constructor runs, so a behaviour's enabled flag is set by hand.
+			Component c = (Component)RuntimeHelpers.GetUninitializedObject(t);
+			if (c is Behaviour b) b.enabled0 = true;
+			return c;
 		}
 
 		public Component AddComponent(Type t)

@@ -1,0 +1,30 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>
+/// Base of every test: the example's scenes and prefabs registered once, saved preferences in a file of
+/// their own, and the engine and the game's plain singletons cleared before each test.
+/// </summary>
+public abstract class GameTest {
+	static GameTest() {
+		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "tests-prefs-" + Environment.ProcessId + ".txt"));
+		Program.RegisterAll();
+		Host.Resetting += () => typeof(GameManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+	}
+
+	protected GameTest() {
+		Host.Reset();
+	}
+
+	/// <summary>Loads a scene and runs its first frame, as the example's load command does.</summary>
+	protected static void Load(string scene) {
+		Application.LoadLevel(scene);
+		Host.RunFrames(1);
+	}
+
+	protected static string Screen(string prefix = "") {
+		return Host.Describe(prefix);
+	}
+}
