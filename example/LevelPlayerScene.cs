@@ -40,6 +40,7 @@ public static class LevelPlayerScene {
 			fov.layerMask = (1 << PlayerLayer) | (1 << WallLayer);
 			return go;
 		}));
+		// The door key's flying bits; registered so the quad stays out of the scene.
 		GameObject bitQuad = Host.Build(() => Make("Bit", null, typeof(MeshRenderer)));
 		Host.RegisterPrefab("Prefabs/Level/BitQuad", bitQuad);
 		Host.RegisterPrefab("Prefabs/Level/DoorKey", Host.Build(() => {

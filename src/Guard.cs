@@ -7,7 +7,7 @@ using UnityEngine;
 /// a child) is on in play mode only. Its level element holds one waypoint element per waypoint.
 /// </summary>
 public class Guard : Security, IPatrolable, ISaveRestorable {
-	public const string WAYPOINT_PREFAB = "Prefabs/Level/Waypoint";
+	private const string WAYPOINT_PREFAB = "Prefabs/Level/Waypoint";
 
 	public Patrol patrol;
 
@@ -145,15 +145,7 @@ public class Guard : Security, IPatrolable, ISaveRestorable {
 	}
 
 	public void ToXML(XmlDocument doc, XmlElement parent) {
-		XmlElement guardElt = doc.CreateElement(XMLElementName());
-		parent.AppendChild(guardElt);
-		foreach (Waypoint wp in patrol.Waypoints) {
-			XmlElement wpElt = doc.CreateElement(Waypoint.xmlElementName);
-			guardElt.AppendChild(wpElt);
-			wpElt.SetAttribute("x", wp.x.ToString());
-			wpElt.SetAttribute("y", wp.y.ToString());
-			wpElt.SetAttribute("wait", wp.timeStandingAtWaypoint.ToString());
-		}
+		// Nothing saves levels: the editor has no save.
 	}
 
 	public void FromXML(XmlElement elt, TiledLevel tiledLevel) {

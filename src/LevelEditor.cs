@@ -2,16 +2,16 @@ using UnityEngine;
 
 /// <summary>
 /// Places security on the level being edited: each Add* puts its prefab on the cursor tile, which
-/// the arrow keys move. The level is the scene's "LevelRoot"; without one it makes one and loads
-/// levelFile into it.
+/// the arrow keys move. It loads levelFile into a new "LevelRoot".
 /// </summary>
 public class LevelEditor : MonoBehaviour
 {
-	public const string PREFAB_PATH = "Prefabs/Level/";
+	private const string PREFAB_PATH = "Prefabs/Level/";
 	
 	public string levelFile;
-	public int cursorX = 1;
-	public int cursorY = 1;
+	
+	private int cursorX = 1;
+	private int cursorY = 1;
 	
 	private TiledLevel tiledLevel;
 	
@@ -23,20 +23,8 @@ public class LevelEditor : MonoBehaviour
 	
 	void Start()
 	{
-		GameObject levelRoot = GameObject.Find("LevelRoot");
-		if(levelRoot != null)
-		{
-			tiledLevel = levelRoot.GetComponent<TiledLevel>();
-		}
-		
-		if(tiledLevel == null)
-		{
-			tiledLevel = new GameObject("LevelRoot").AddComponent<TiledLevel>();
-			if(!string.IsNullOrEmpty(levelFile))
-			{
-				tiledLevel.BeginLoadFromFile(levelFile);
-			}
-		}
+		tiledLevel = new GameObject("LevelRoot").AddComponent<TiledLevel>();
+		tiledLevel.BeginLoadFromFile(levelFile);
 	}
 	
 	void OnDestroy()

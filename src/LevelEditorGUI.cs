@@ -6,8 +6,6 @@ using UnityEngine;
 /// </summary>
 public class LevelEditorGUI : MonoBehaviour
 {
-	public LevelEditor levelEditor;
-	
 	private ISelectEditable selected;
 	private DefaultSecurityMenu defaultSecurityMenu;
 	
@@ -20,25 +18,8 @@ public class LevelEditorGUI : MonoBehaviour
 	
 	void OnGUI()
 	{
-		if(levelEditor == null)
-		{
-			levelEditor = GameManager.Instance.ActiveLevelEditor;
-		}
-		
-		// A selected object that has been destroyed is no longer selected.
-		if(selected is Object && (Object) selected == null)
-		{
-			selected = null;
-		}
-		
-		if(selected != null)
-		{
-			selected.DrawEditableGUI(levelEditor);
-		}
-		else
-		{
-			defaultSecurityMenu.DrawEditableGUI(levelEditor);
-		}
+		ISelectEditable panel = selected != null ? selected : defaultSecurityMenu;
+		panel.DrawEditableGUI(GameManager.Instance.ActiveLevelEditor);
 	}
 	
 	/// <summary>
@@ -46,7 +27,7 @@ public class LevelEditorGUI : MonoBehaviour
 	/// </summary>
 	private void ChangeSelection(ISelectEditable newSelection)
 	{
-		if(selected != null && !(selected is Object && (Object) selected == null))
+		if(selected != null)
 		{
 			selected.SetSelected(false);
 		}

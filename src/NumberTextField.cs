@@ -35,11 +35,6 @@ public class NumberTextField
 	/// </summary>
 	public bool Draw(Rect rect, ref int value, Func<int, int> validator)
 	{
-		if(text == null)
-		{
-			text = value.ToString();
-		}
-		
 		text = GUI.TextField(rect, text);
 		
 		int parsed;

@@ -7,7 +7,6 @@ using UnityEngine;
 /// </summary>
 public class Security : MonoBehaviour, ISelectEditable {
 	protected Action<ISelectEditable> changeSelectedDelegate;
-	protected bool isSelected;
 
 	public virtual void DrawEditableGUI(LevelEditor levelEditor) {
 		GUI.Box(GUIRectTracker.Instance.CreateRect(0, 100, 300, Screen.height - 200), GetType().Name);
@@ -17,7 +16,6 @@ public class Security : MonoBehaviour, ISelectEditable {
 	}
 
 	public virtual void SetSelected(bool isSelected) {
-		this.isSelected = isSelected;
 	}
 
 	public void SetChangeSelectedDelegate(Action<ISelectEditable> del) {
