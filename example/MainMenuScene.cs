@@ -129,6 +129,8 @@ public static class MainMenuScene {
 		// Made before the starter, so MusicManager.Instance finds it awake (each scene holds its own).
 		Obj("MusicManager", null).AddComponent<MusicManager>();
 		Obj("MenuMusicStarter", null).AddComponent<MenuMusicStarter>();
+		// Pings the web services from the menu's start (WWWTester.Passed: 1 answered, -1 not within 10 s).
+		Obj("WWWTester", null).AddComponent<WWWTester>();
 		// These last across scenes (DontDestroyOnLoad): a scene loaded again does not hold a second one.
 		if (Object.FindObjectOfType(typeof(UCFacebook)) == null) {
 			Obj("UCFacebook", null).AddComponent<UCFacebook>();
