@@ -88,7 +88,7 @@ public class LevelInfoGUI : MonoBehaviour, IGMEventListener {
 	}
 
 	private void UpdateLevelCountLabel() {
-		int number = PlayerPrefs.GetInt("highest_level_completed", 0) + 1;
+		int number = PlayerPrefs.GetInt("pack_level_completed_0", -1) + 2;
 		if (number > 10) {
 			number = 10;
 		}

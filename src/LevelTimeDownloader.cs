@@ -9,7 +9,7 @@ using System.Globalization;
 /// </summary>
 public class LevelTimeDownloader : MonoBehaviour
 {
-	public const string DOWNLOAD_URL = "http://games.example/webservices/get_level_times.php";
+	private const string DOWNLOAD_URL = "http://games.example/webservices/get_level_times.php";
 	
 	public class HighScoreEntry
 	{
@@ -58,9 +58,9 @@ public class LevelTimeDownloader : MonoBehaviour
 		WWW www = new WWW(DOWNLOAD_URL, form);
 		yield return www;
 		
-		if(www.error != null || www.text.StartsWith("error"))
+		if(www.error != null)
 		{
-			Debug.LogWarning("LevelTimeDownloader: Download failed: " + (www.error != null ? www.error : www.text));
+			Debug.LogWarning("LevelTimeDownloader: Download failed: " + www.error);
 			yield break;
 		}
 		
@@ -78,10 +78,6 @@ public class LevelTimeDownloader : MonoBehaviour
 			entry.fbId = parts[0];
 			entry.seconds = seconds;
 			entry.name = UCFacebook.Instance.GetNameFromID(entry.fbId);
-			if(entry.name == null)
-			{
-				entry.name = entry.fbId;
-			}
 			entries.Add(entry);
 		}
 		

@@ -8,7 +8,7 @@ using System.Globalization;
 /// </summary>
 public class LevelTimeUploader : MonoBehaviour
 {
-	public const string UPLOAD_URL = "http://games.example/webservices/upload_level_time.php";
+	private const string UPLOAD_URL = "http://games.example/webservices/upload_level_time.php";
 	
 	private WWWForm form;
 	

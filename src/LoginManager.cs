@@ -1,6 +1,6 @@
 /// <summary>
-/// Login state for the web services. Players use them without an account, so the access level
-/// stays Player and no login is ever in progress unless one is started.
+/// Login state for the web services (Downloader). Players use them without an account, so the access
+/// level is always Player; credentials go with a download only while a login is in progress.
 /// </summary>
 public class LoginManager
 {
@@ -18,15 +18,12 @@ public class LoginManager
 		}
 	}
 	
-	public AccessLevel LoginAccessLevel { get; set; }
+	public AccessLevel LoginAccessLevel
+	{
+		get { return AccessLevel.Player; }
+	}
+	
 	public bool IsLoggingIn { get; set; }
 	public string Username { get; set; }
 	public string Password { get; set; }
-	
-	private LoginManager()
-	{
-		LoginAccessLevel = AccessLevel.Player;
-		Username = string.Empty;
-		Password = string.Empty;
-	}
 }

@@ -26,4 +26,19 @@ public class CoreTests : GameTest {
 		Assert.Equal(new[] { "A" }, first.Heard);
 		Assert.Equal(new[] { "A", "B" }, second.Heard);
 	}
+
+	[Fact]
+	public void CollectionHasAFreeAndABoughtPackWhoseLevelsHashTheirFiles() {
+		LevelCollection collection = LevelCollection.LoadCollectionDataFromFile("Levels/LevelCollection", true);
+		Assert.Equal(new[] { 0, 1 }, System.Array.ConvertAll(collection.Packs, pack => pack.Id));
+		Assert.NotEmpty(collection.Packs[1].PurchaseId);
+		LevelCollection.Level level = collection.Packs[1].Levels[1];
+		Assert.Equal(1, level.Id);
+		TextAsset file = (TextAsset) Resources.Load(level.DataPath, typeof(TextAsset));
+		Assert.Equal(GameObjectExtensions.Md5Sum(file.text), level.Hash);
+		Assert.Matches("^[0-9A-F]{32}$", level.Hash);
+		PlayerPrefs.SetInt("selected_pack", 1);
+		Assert.Equal(level.DataPath, LocalResourceManager.Instance.GetLevelFile(1));
+		Assert.Null(LevelCollection.LoadCollectionDataFromFile("Levels/NoSuchCollection", true));
+	}
 }

@@ -27,6 +27,8 @@ public class ScratchTests : GameTest {
 			string[] c = cfg[i].Split(' ');
 			if (c[0] == "f") { int n = int.Parse(c[1]); for (int k = 0; k < n; k++) { Host.RunFrames(1); f++; if (f % 15 == 0) Dump(f); } }
 			else if (c[0] == "a") Host.SetAxis(c[1], float.Parse(c[2]));
+			else if (c[0] == "e") GameManager.Instance.FireEventWithName(c[1]);
+			else if (c[0] == "s") o.WriteLine(f + " SHOW\n" + Host.Describe(c[1]));
 			else if (c[0] == "k") Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), c[1]));
 		}
 	}

@@ -28,6 +28,11 @@ namespace UnityEngine
 		{
 			get { return playing && clip != null && (loop || Time.realtimeSinceStartup - startTime < clip.length); }
 		}
+
+		internal override string Describe()
+		{
+			return isPlaying ? "audio " + clip.name + " playing at " + volume.ToString("0.00") : null;
+		}
 	}
 
 	public class AudioListener : Behaviour

@@ -43,17 +43,9 @@ namespace UnityEngine
 		public bool isDone { get { return true; } }
 		public float progress { get { return 1f; } }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
-		public AssetBundle assetBundle { get { return new AssetBundle(bytes); } }
-
-		// A PNG gets its own size; other data gives Unity's 8 x 8 stand-in picture. Pixels stay blank.
-		public Texture2D texture
-		{
-			get {
-				bool png = bytes.Length >= 24 && bytes[1] == 'P' && bytes[2] == 'N' && bytes[3] == 'G';
-				return png ? new Texture2D(BigEndian(16), BigEndian(20)) : new Texture2D(8, 8);
-			}
-		}
-		int BigEndian(int i) { return bytes[i] << 24 | bytes[i + 1] << 16 | bytes[i + 2] << 8 | bytes[i + 3]; }
+		public AssetBundle assetBundle { get { return new AssetBundle(); } }
+		// Nothing in the game reads a downloaded picture or bundle's content: a blank 8 x 8 picture.
+		public Texture2D texture { get { return new Texture2D(8, 8); } }
 	}
 
 	public class WWWForm
@@ -75,10 +67,6 @@ namespace UnityEngine
 		}
 	}
 
-	// The downloaded data of a bundle address, kept as it came.
-	public class AssetBundle : Object
-	{
-		internal readonly byte[] data;
-		internal AssetBundle(byte[] data) { this.data = data; }
-	}
+	// A downloaded asset bundle (Downloader caches them by address); nothing reads its content.
+	public class AssetBundle : Object { }
 }
