@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class PlayerCamera : MonoBehaviour {
 	public Transform target;
-	public Vector3 offset = new Vector3(0.0f, 10.0f, -3.0f);
+	private Vector3 offset = new Vector3(0.0f, 10.0f, -3.0f);
 
 	void LateUpdate() {
 		if (target == null) {

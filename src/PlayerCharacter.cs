@@ -7,11 +7,11 @@ using UnityEngine;
 /// </summary>
 public class PlayerCharacter : MonoBehaviour {
 	public Transform satchelTransform;
-	public float walkSpeed = 3.0f;
-	public float dashSpeed = 9.0f;
-	public float dashDuration = 0.25f;
-	public float dashDelay = 2.0f;
-	public float radius = 0.3f;
+	private float walkSpeed = 3.0f;
+	private float dashSpeed = 9.0f;
+	private float dashDuration = 0.25f;
+	private float dashDelay = 2.0f;
+	private float radius = 0.3f;
 
 	private float dashTimeLeft;
 	private float dashDelayLeft;

@@ -10,8 +10,8 @@ using UnityEngine;
 /// Prefabs/Level/&lt;element name&gt; at world (x, 0, y) and read with FromXML when ISaveRestorable.
 /// </summary>
 public class TiledLevel : MonoBehaviour, IGMEventListener {
-	public const string WALL_TILE_PREFAB = "Prefabs/Tiles/Wall";
-	public const string FLOOR_TILE_PREFAB = "Prefabs/Tiles/Floor";
+	private const string WALL_TILE_PREFAB = "Prefabs/Tiles/Wall";
+	private const string FLOOR_TILE_PREFAB = "Prefabs/Tiles/Floor";
 
 	private string levelHash;
 	private GameObject[,] tiles;
