@@ -63,8 +63,8 @@ public static class MainMenuScene {
 		return go;
 	}
 
-	static MenuBox Box(GameObject root, string name, MenuBox.BoxState state, MenuBox back, float width = 300) {
-		MenuBox box = Obj(name, root).AddComponent<MenuBox>();
+	static MenuBox Box(GameObject go, MenuBox.BoxState state, MenuBox back, float width = 300) {
+		MenuBox box = go.AddComponent<MenuBox>();
 		box.initialBoxState = state;
 		box.backBox = back;
 		box.width = width;
@@ -157,14 +157,21 @@ public static class MainMenuScene {
 		fade.blackSprite = Obj("Sprite (Black Fade)", fade.gameObject).AddComponent<UISprite>();
 		fade.blackSprite.spriteName = "black";
 
-		MenuBox top = Box(root, "TopLevelBox", MenuBox.BoxState.ClosedRight, null);
-		MenuBox levels = Box(root, "LevelSelectBox", MenuBox.BoxState.ClosedRight, top, 1000);
-		MenuBox info = Box(root, "LevelInfoBox", MenuBox.BoxState.ClosedRight, top, 600);
-		MenuBox help = Box(root, "InstructionsBox", MenuBox.BoxState.ClosedRight, top, 600);
+		MenuBox top = Box(Obj("TopLevelBox", root), MenuBox.BoxState.ClosedRight, null);
+		// The carousel runs only while its box is open, so "Joy1 Axis 1" on another box does not page it. Made
+		// before its box, it starts first (builds its boxes, hooks the centring before the mode button does),
+		// then the closed box stops it.
+		LevelBoxGroup group = Obj("LevelCarousel", null).AddComponent<LevelBoxGroup>();
+		MenuBox levels = Box(Obj("LevelSelectBox", root), MenuBox.BoxState.ClosedRight, top, 1000);
+		group.transform.parent = levels.transform;
+		group.transform.localPosition = new Vector3(0, 0, -20);
+		levels.runBehaviour = group;
+		MenuBox info = Box(Obj("LevelInfoBox", root), MenuBox.BoxState.ClosedRight, top, 600);
+		MenuBox help = Box(Obj("InstructionsBox", root), MenuBox.BoxState.ClosedRight, top, 600);
 
 		// Splash: open at start, skipped by any key and on every later visit; closes itself after 3 s, then
 		// opens the top box; its opening, or the top box's, fades the black cover out.
-		MenuBox splash = Box(root, "SplashBox", MenuBox.BoxState.Open, null);
+		MenuBox splash = Box(Obj("SplashBox", root), MenuBox.BoxState.Open, null);
 		splash.skippable = true;
 		splash.autoSkipOnRepeat = true;
 		Label(splash.gameObject, "Label (Splash)", "Press any key");
@@ -185,7 +192,6 @@ public static class MainMenuScene {
 		Button(t, "Button (FB Test Message)", "Post test message").AddComponent<FBPostTestMessageButtonPressEvent>();
 
 		// Carousel: LevelBoxGroup sits where the panel's view centre is (the panel is clamped to z -20).
-		LevelBoxGroup group = Obj("LevelCarousel", levels.gameObject, 0, 0, -20).AddComponent<LevelBoxGroup>();
 		GameObject panel = Obj("LevelPanel", levels.gameObject, 0, 0, -20);
 		panel.AddComponent<UIPanel>().clipRange = new Vector4(0, 0, 1000, 400);
 		GameObject grid = Obj("LevelGrid", panel);

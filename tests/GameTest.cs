@@ -11,7 +11,11 @@ public abstract class GameTest {
 	static GameTest() {
 		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "tests-prefs-" + Environment.ProcessId + ".txt"));
 		Program.RegisterAll();
-		Host.Resetting += () => typeof(GameManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		// The game's plain singleton, and the boxes that skip themselves on a second opening for the rest of the program.
+		Host.Resetting += () => {
+			typeof(GameManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			typeof(MenuBox).GetField("skipList", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		};
 	}
 
 	protected GameTest() {

@@ -1,5 +1,6 @@
 // Stand-in for Unibill's Unibiller (billing library): a store where nothing is paid. Initialise reports SUCCESS at
-// once, a purchase is always cancelled, restoring finds nothing. Only MarkPurchased, which the game never calls
+// once; as from a real store, a purchase's answer (always cancelled) and a restore's (nothing found) come on a
+// later frame, delivered by a hidden object. Only MarkPurchased, which the game never calls
 // and tests may, makes an item count as bought (until Host.Reset).
 using System;
 using System.Collections.Generic;
@@ -45,18 +46,40 @@ public class Unibiller
 
 	public static void initiatePurchase(string purchaseId)
 	{
-		Debug.Log("Unibill: purchase of " + purchaseId + " cancelled");
-		if (onPurchaseCancelled != null) onPurchaseCancelled(new PurchasableItem(purchaseId));
+		Later(() =>
+		{
+			Debug.Log("Unibill: purchase of " + purchaseId + " cancelled");
+			if (onPurchaseCancelled != null) onPurchaseCancelled(new PurchasableItem(purchaseId));
+		});
 	}
 
 	public static void restoreTransactions()
 	{
-		if (onTransactionsRestored != null) onTransactionsRestored(false);
+		Later(() => { if (onTransactionsRestored != null) onTransactionsRestored(false); });
+	}
+
+	static void Later(Action answer)
+	{
+		GameObject go = new GameObject("Unibill answer");
+		UnityEngine.Object.DontDestroyOnLoad(go);
+		go.AddComponent<UnibillAnswer>().answer = answer;
 	}
 
 	/// <summary>Test-only: counts the item as bought (GetPurchaseCount 1). The game never calls this.</summary>
 	public static void MarkPurchased(string purchaseId)
 	{
 		bought.Add(purchaseId);
+	}
+}
+
+// Delivers one store answer on its first Update, then goes.
+class UnibillAnswer : MonoBehaviour
+{
+	internal Action answer;
+
+	void Update()
+	{
+		Destroy(gameObject);
+		answer();
 	}
 }

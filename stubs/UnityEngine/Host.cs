@@ -121,6 +121,7 @@ namespace UnityEngine
 			building = running = 0;
 			pendingLevel = null;
 			Time.Reset();
+			AudioListener.volume = 1f;
 			Input.EndFrame();
 			Input.axes.Clear();
 			GUI.LastFrameTexts = new List<string>();
