@@ -130,6 +130,7 @@ public class Crackable : MonoBehaviour, IGMEventListener, IResettable {
 	/// Resets this instance to its original state.
 	/// </summary>
 	public void Reset() {
+		currentIdx = 0;
 		ResetButtonsRequired();
 	}
 

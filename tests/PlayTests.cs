@@ -186,12 +186,15 @@ public class PlayTests : GameTest {
 		Play(8);
 		Crackable safe = All<Crackable>()[0];
 		Crackable.SafeButton[] first = (Crackable.SafeButton[])events.Of(Crackable.CRACKABLE_RESTARTED).Single().EventArgs[0];
-		safe.ButtonPressed(first[0] == Crackable.SafeButton.BUTTON_LEFT ? Crackable.SafeButton.BUTTON_RIGHT : Crackable.SafeButton.BUTTON_LEFT);
+		safe.ButtonPressed(first[0]);
+		safe.ButtonPressed(first[1] == Crackable.SafeButton.BUTTON_LEFT ? Crackable.SafeButton.BUTTON_RIGHT : Crackable.SafeButton.BUTTON_LEFT);
 		Assert.Single(events.Of(Crackable.BUTTON_INCORRECT));
 		Crackable.SafeButton[] fresh = (Crackable.SafeButton[])events.Of(Crackable.CRACKABLE_RESTARTED).Last().EventArgs[0];
 		Assert.NotSame(first, fresh);
 		Assert.False(safe.IsComplete);
+		// The restart counts from the first button of the new sequence.
 		foreach (Crackable.SafeButton b in fresh) {
+			Assert.False(safe.IsComplete);
 			safe.ButtonPressed(b);
 		}
 		Assert.True(safe.IsComplete);
