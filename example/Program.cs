@@ -21,6 +21,7 @@ public static class Program {
 				break;
 			}
 		}
+		Application.Quit();
 		return 0;
 	}
 

@@ -23,10 +23,6 @@ public class FBPostScreenshotButton : MonoBehaviour, IGMEventListener
 		}
 	}
 	
-	void OnDestroy() {
-		GameManager.DeregisterIGMEventListener(this);
-	}
-	
 	public void OnClick()
 	{
 		if (UCFacebook.Instance.HasPublishPermissions())

@@ -308,16 +308,16 @@ public class LevelBoxGroup : MonoBehaviour, IGMEventListener
 						levelBox.PopulateLocked(packId, levelCollection.Packs[p].Name);
 					}
 					else
-					levelBox.Populate(
-						packId,
-						levelCollection.Packs[p].Name,
-						levelId,
-						levelCollection.Packs[p].Levels[l].Name,
-						levelCollection.Packs[p].Levels[l].Description,
-						Resources.Load(levelCollection.Packs[p].Levels[l].ImagePath, typeof(Texture2D)) as Texture2D,
-						levelCollection.Packs[p].Levels[l].Hash,
-						levelCollection.Packs[p].Levels[l].DataPath,
-						l < levelCollection.Packs[p].Levels.Length - 1);
+						levelBox.Populate(
+							packId,
+							levelCollection.Packs[p].Name,
+							levelId,
+							levelCollection.Packs[p].Levels[l].Name,
+							levelCollection.Packs[p].Levels[l].Description,
+							Resources.Load(levelCollection.Packs[p].Levels[l].ImagePath, typeof(Texture2D)) as Texture2D,
+							levelCollection.Packs[p].Levels[l].Hash,
+							levelCollection.Packs[p].Levels[l].DataPath,
+							l < levelCollection.Packs[p].Levels.Length - 1);
 					
 					if(packId == selectedPack && levelId == selectedLevel)
 					{

@@ -20,7 +20,7 @@ public class PanelFader : MonoBehaviour, IGMEventListener {
 
 	void Start() {
 		// A panel built transparent starts hidden, unless a fade was asked for already.
-		if (!fadeRequested && panel != null && panel.alpha <= 0.0f) {
+		if (!fadeRequested && panel.alpha <= 0.0f) {
 			gameObject.SetActive(false);
 		}
 	}
@@ -45,7 +45,7 @@ public class PanelFader : MonoBehaviour, IGMEventListener {
 			lastTime = Time.realtimeSinceStartup;
 			if (!gameObject.activeInHierarchy) {
 				// An inactive object gets no Update, so it finishes at once.
-				SetAlpha(0.0f);
+				panel.alpha = 0.0f;
 				FinishFadeOut();
 			}
 		}
@@ -56,22 +56,13 @@ public class PanelFader : MonoBehaviour, IGMEventListener {
 			return;
 		}
 		float now = Time.realtimeSinceStartup;
-		float alpha = (panel != null ? panel.alpha : 0.0f) + fadeDirection * fadeSpeed * (now - lastTime);
+		float alpha = panel.alpha + fadeDirection * fadeSpeed * (now - lastTime);
 		lastTime = now;
-		if (panel == null) {
-			alpha = fadeDirection > 0 ? 1.0f : 0.0f;
-		}
-		SetAlpha(Mathf.Clamp01(alpha));
+		panel.alpha = Mathf.Clamp01(alpha);
 		if (fadeDirection > 0 && alpha >= 1.0f) {
 			fadeDirection = 0;
 		} else if (fadeDirection < 0 && alpha <= 0.0f) {
 			FinishFadeOut();
-		}
-	}
-
-	private void SetAlpha(float alpha) {
-		if (panel != null) {
-			panel.alpha = alpha;
 		}
 	}
 

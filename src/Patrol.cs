@@ -5,9 +5,9 @@ using System.Collections.Generic;
 /// last one's the first. Fires created, updated and deleted events with itself.
 /// </summary>
 public class Patrol {
-	public const string EVENT_PATROL_CREATED = "EVENT_PatrolCreated";
-	public const string EVENT_PATROL_UPDATED = "EVENT_PatrolUpdated";
-	public const string EVENT_PATROL_DELETED = "EVENT_PatrolDeleted";
+	private const string EVENT_PATROL_CREATED = "EVENT_PatrolCreated";
+	private const string EVENT_PATROL_UPDATED = "EVENT_PatrolUpdated";
+	private const string EVENT_PATROL_DELETED = "EVENT_PatrolDeleted";
 
 	private List<Waypoint> waypoints = new List<Waypoint>();
 

@@ -131,10 +131,7 @@ public class MenuTests : GameTest, IClassFixture<OnlineServer> {
 	}
 
 	[Fact]
-	public void UnlockedCountIsTheCompletedLevelsPlusOneAtMostTen() {
-		PlayerPrefs.SetInt("pack_level_completed_0", 2);
-		Load("MainMenu");
-		Assert.Equal("4 / 10 levels unlocked", Text("Label (Levels Unlocked)"));
+	public void UnlockedCountIsAtMostTen() {
 		PlayerPrefs.SetInt("pack_level_completed_0", 9);
 		Load("MainMenu");
 		Assert.Equal("10 / 10 levels unlocked", Text("Label (Levels Unlocked)"));

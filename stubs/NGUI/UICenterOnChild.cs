@@ -5,9 +5,6 @@ using UnityEngine;
 public class UICenterOnChild : MonoBehaviour
 {
 	public System.Action<GameObject> customOnRecenterBeginning;
-	GameObject mCenteredObject;
-
-	public GameObject centeredObject { get { return mCenteredObject; } }
 
 	void OnEnable()
 	{
@@ -37,8 +34,7 @@ public class UICenterOnChild : MonoBehaviour
 	{
 		UIDraggablePanel drag = FindPanel();
 		if (drag == null || child == null) return;
-		mCenteredObject = child.gameObject;
-		if (customOnRecenterBeginning != null) customOnRecenterBeginning(mCenteredObject);
+		if (customOnRecenterBeginning != null) customOnRecenterBeginning(child.gameObject);
 		Vector3 offset = child.position - ViewCentre(drag);
 		offset.z = 0f;
 		drag.MoveRelative(-offset);

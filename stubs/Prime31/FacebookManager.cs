@@ -39,7 +39,6 @@ public class FacebookManager : MonoBehaviour
 	}
 
 	internal static void SessionOpened() { if (sessionOpenedEvent != null) sessionOpenedEvent(); }
-	internal static void LoginFailed(string error) { if (loginFailedEvent != null) loginFailedEvent(error); }
 	internal static void ReauthorizationSucceeded() { if (reauthorizationSucceededEvent != null) reauthorizationSucceededEvent(); }
 	internal static void ReauthorizationFailed(string error) { if (reauthorizationFailedEvent != null) reauthorizationFailedEvent(error); }
 

@@ -10,8 +10,6 @@ namespace UnityEngine
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 		public static int targetFrameRate = -1;
 		public static string loadedLevelName { get; internal set; } = "";
-		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
 
 		// Destroys all objects but those kept by DontDestroyOnLoad, then builds the named scene.
 		public static void LoadLevel(string name) { Host.LoadLevel(name); }

@@ -61,7 +61,6 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout = true;
 
 		public static void print(object message) { Debug.Log(message); }
 
@@ -77,9 +76,6 @@ namespace UnityEngine
 			var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
 			return Host.StartCoroutine(this, routine, methodName);
 		}
-		public void StopCoroutine(string methodName) { Host.StopCoroutines(this, methodName, null); }
-		public void StopCoroutine(IEnumerator routine) { Host.StopCoroutines(this, null, routine); }
-		public void StopAllCoroutines() { Host.StopCoroutines(this, null, null); }
 	}
 
 	public class YieldInstruction { }

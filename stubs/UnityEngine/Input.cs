@@ -17,17 +17,13 @@ namespace UnityEngine
 		}
 
 		public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
-		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
 		public static bool GetButtonDown(string buttonName) { return buttons.Contains(buttonName); }
-		public static bool GetButton(string buttonName) { return buttons.Contains(buttonName); }
 		public static float GetAxis(string axisName)
 		{
 			float v;
 			return axes.TryGetValue(axisName, out v) ? v : 0f;
 		}
-		public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 		public static bool anyKeyDown { get { return keys.Count > 0 || buttons.Count > 0; } }
-		public static bool anyKey { get { return anyKeyDown; } }
 	}
 
 	public enum KeyCode

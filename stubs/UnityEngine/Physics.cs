@@ -73,7 +73,6 @@ namespace UnityEngine
 			int i = Array.IndexOf(names, layerName);
 			return string.IsNullOrEmpty(layerName) ? -1 : i;
 		}
-		public static string LayerToName(int layer) { return layer >= 0 && layer < names.Length ? names[layer] : ""; }
 	}
 
 	public static class Physics
@@ -160,15 +159,6 @@ namespace UnityEngine
 				hitInfo = new RaycastHit { collider = s.c, distance = t, point = ray.GetPoint(t), normal = n };
 			}
 			return any;
-		}
-		public static bool Raycast(Ray ray, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			RaycastHit hit;
-			return Raycast(ray, out hit, distance, layerMask);
-		}
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			return Raycast(new Ray(origin, direction), out hitInfo, distance, layerMask);
 		}
 
 		// Distance along the ray to the shape's surface; a ray starting inside a shape does not hit it.

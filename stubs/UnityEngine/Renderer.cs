@@ -8,7 +8,6 @@ namespace UnityEngine
 		Material mat;
 		bool own;
 
-		public Material sharedMaterial { get { return mat; } set { mat = value; own = false; } }
 		public Material material
 		{
 			get {

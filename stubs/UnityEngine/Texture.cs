@@ -13,7 +13,6 @@ namespace UnityEngine
 	public class Texture2D : Texture
 	{
 		Color[] pixels;
-		public TextureFormat format = TextureFormat.ARGB32;
 
 		// A blank asset (Resources.Load of an image file): no pixels.
 		public Texture2D() : this(0, 0) { }
@@ -23,7 +22,7 @@ namespace UnityEngine
 			this.width = width;
 			this.height = height;
 		}
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { this.format = format; }
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
 
 		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
 

@@ -28,7 +28,6 @@ namespace UnityEngine
 		}
 
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 
 		public Vector3 lossyScale
 		{
@@ -58,13 +57,7 @@ namespace UnityEngine
 		}
 		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
 
-		public void Translate(Vector3 translation) { position += rotation * translation; }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-		public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
 
-		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 
 		// Setting the parent keeps the world position and scale, as Unity does.
 		public Transform parent
@@ -103,10 +96,6 @@ namespace UnityEngine
 		{
 			for (Transform t = this; t != null; t = t.parent0) if (t == p) return true;
 			return false;
-		}
-		public void DetachChildren()
-		{
-			foreach (Transform c in children.ToArray()) c.parent = null;
 		}
 
 		// A child by name, or a path "a/b" of children; inactive ones too.

@@ -43,7 +43,7 @@ namespace UnityEngine
 		public bool isDone { get { return true; } }
 		public float progress { get { return 1f; } }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
-		public AssetBundle assetBundle { get { return new AssetBundle(); } }
+		public AssetBundle assetBundle { get { return error == null ? new AssetBundle() : null; } }
 		// Nothing in the game reads a downloaded picture or bundle's content: a blank 8 x 8 picture.
 		public Texture2D texture { get { return new Texture2D(8, 8); } }
 	}
