@@ -8,7 +8,8 @@ using UnityEngine;
 public class FacebookManager : MonoBehaviour
 {
 	public static event Action sessionOpenedEvent;
-	public static event Action<string> loginFailedEvent;
+	// Never raised: sign-in always succeeds here, so a plain delegate that UCFacebook only subscribes to.
+	public static Action<string> loginFailedEvent;
 	public static event Action reauthorizationSucceededEvent;
 	public static event Action<string> reauthorizationFailedEvent;
 

@@ -49,7 +49,7 @@ namespace UnityEngine
 				if (b == null) continue;
 				heldList.Remove(b);
 				b.held = b.live = false;
-				StopCoroutines(b as MonoBehaviour, null, null);
+				StopCoroutines(b as MonoBehaviour);
 			}
 			foreach (Transform child in go.transform.children) MarkPrefab(child.gameObject);
 		}
@@ -247,7 +247,7 @@ namespace UnityEngine
 				b.live = false;
 				Send(b, "OnDisable", null);
 			}
-			if (!b.go.activeInHierarchy) StopCoroutines(b as MonoBehaviour, null, null);
+			if (!b.go.activeInHierarchy) StopCoroutines(b as MonoBehaviour);
 		}
 
 		internal static void DestroyNow(Object o)
@@ -270,7 +270,7 @@ namespace UnityEngine
 				Component c = (Component)o;
 				Behaviour b = c as Behaviour;
 				if (b != null) {
-					StopCoroutines(b as MonoBehaviour, null, null);
+					StopCoroutines(b as MonoBehaviour);
 					if (b.live) {
 						b.live = false;
 						Send(b, "OnDisable", null);
@@ -290,7 +290,7 @@ namespace UnityEngine
 			if (m == null) return false;
 			try {
 				object r = m.Invoke(b, m.GetParameters().Length == 0 ? null : new[] { arg });
-				if (r is IEnumerator && b is MonoBehaviour) StartCoroutine((MonoBehaviour)b, (IEnumerator)r, message);
+				if (r is IEnumerator && b is MonoBehaviour) StartCoroutine((MonoBehaviour)b, (IEnumerator)r);
 			} catch (TargetInvocationException e) {
 				Debug.LogError(e.InnerException);
 			} catch (Exception e) {
@@ -328,26 +328,25 @@ namespace UnityEngine
 			return found;
 		}
 
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (routine == null) return null;
 			if (!owner.go.activeInHierarchy || owner.go.prefab) {
 				Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			var co = new Coroutine { owner = owner, methodName = methodName, routine = routine };
+			var co = new Coroutine { owner = owner };
 			co.stack.Push(routine);
 			coroutines.Add(co);
 			Step(co);
 			return co;
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner, string methodName, IEnumerator routine)
+		internal static void StopCoroutines(MonoBehaviour owner)
 		{
 			if (owner == null) return;
 			foreach (Coroutine co in coroutines)
-				if (co.owner == owner && (methodName == null || co.methodName == methodName) && (routine == null || co.routine == routine))
-					co.done = true;
+				if (co.owner == owner) co.done = true;
 		}
 
 		static void RunCoroutines(bool endOfFrame)
