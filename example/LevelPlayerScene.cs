@@ -94,6 +94,12 @@ public static class LevelPlayerScene {
 		dash.dashGlow = Make("DashGlow", dash.transform, typeof(UISprite));
 		Button("BackToEditorButton", play.transform, "Editor").AddComponent<BackToEditorButton>();
 
+		GameObject safe = Panel("SafePanel", ui, false);
+		safe.AddComponent<SafePanel>().sequenceLabel = Label("SafeSequence", safe.transform, "");
+		EventButton("SafeLeftButton", safe.transform, "Left", "BUTTON_LEFT");
+		EventButton("SafeMiddleButton", safe.transform, "Middle", "BUTTON_MIDDLE");
+		EventButton("SafeRightButton", safe.transform, "Right", "BUTTON_RIGHT");
+
 		GameObject pause = Panel("PausePanel", ui, false);
 		EventButton("ResumeButton", pause.transform, "Resume", "ResumeLevel");
 		MenuButton(pause, "PauseMenuButton", "Main menu", "MainMenu");

@@ -165,29 +165,40 @@ public class PlayTests : GameTest {
 		Assert.All(All<SensorDoor>(), d => Assert.True(d.renderer.enabled));
 	}
 
+	/// <summary>Clicks the safe panel's button for b, as a player would, and lets its cooldown pass.</summary>
+	static void Press(Crackable.SafeButton b) {
+		string side = b.ToString().Substring("BUTTON_".Length);
+		Assert.True(Host.Click("Safe" + side[0] + side.Substring(1).ToLower() + "Button"));
+		Host.RunFrames(31);
+	}
+
 	[Fact]
 	public void P6_EnteringTheSafeShowsItsSequenceAndRightPressesCrackIt() {
 		Play(8);
 		Walk("Horizontal", 1, 80);
-		object[] shown = events.Of("SCROLL_IN_SAFE_PANEL")[0].EventArgs;
-		Crackable safe = (Crackable)shown[0];
-		Crackable.SafeButton[] sequence = (Crackable.SafeButton[])shown[1];
+		Host.RunFrames(60);
+		Crackable safe = (Crackable)events.Of("SCROLL_IN_SAFE_PANEL")[0].EventArgs[0];
+		string shown = All<SafePanel>()[0].sequenceLabel.text;
+		string[] sequence = shown.Split(' ');
 		Assert.Equal(5, sequence.Length);
-		foreach (Crackable.SafeButton b in sequence) {
-			safe.ButtonPressed(b);
+		foreach (string b in sequence) {
+			Press((Crackable.SafeButton)System.Enum.Parse(typeof(Crackable.SafeButton), "BUTTON_" + b.ToUpper()));
 		}
 		Assert.Equal(5, events.Of(Crackable.BUTTON_CORRECT).Length);
 		Assert.Single(events.Of(Crackable.CRACKABLE_COMPLETED));
 		Assert.True(safe.IsComplete);
+		Assert.Equal("", Screen("SafePanel"));
 	}
 
 	[Fact]
 	public void P6_AWrongPressRestartsWithANewSequence() {
 		Play(8);
+		Walk("Horizontal", 1, 80);
+		Host.RunFrames(60);
 		Crackable safe = All<Crackable>()[0];
 		Crackable.SafeButton[] first = (Crackable.SafeButton[])events.Of(Crackable.CRACKABLE_RESTARTED).Single().EventArgs[0];
-		safe.ButtonPressed(first[0]);
-		safe.ButtonPressed(first[1] == Crackable.SafeButton.BUTTON_LEFT ? Crackable.SafeButton.BUTTON_RIGHT : Crackable.SafeButton.BUTTON_LEFT);
+		Press(first[0]);
+		Press(first[1] == Crackable.SafeButton.BUTTON_LEFT ? Crackable.SafeButton.BUTTON_RIGHT : Crackable.SafeButton.BUTTON_LEFT);
 		Assert.Single(events.Of(Crackable.BUTTON_INCORRECT));
 		Crackable.SafeButton[] fresh = (Crackable.SafeButton[])events.Of(Crackable.CRACKABLE_RESTARTED).Last().EventArgs[0];
 		Assert.NotSame(first, fresh);
@@ -195,7 +206,7 @@ public class PlayTests : GameTest {
 		// The restart counts from the first button of the new sequence.
 		foreach (Crackable.SafeButton b in fresh) {
 			Assert.False(safe.IsComplete);
-			safe.ButtonPressed(b);
+			Press(b);
 		}
 		Assert.True(safe.IsComplete);
 	}
