@@ -174,7 +174,7 @@ public class LevelBox : MonoBehaviour
 		if(showScores)
 		{
 			infoGroup.SetActiveRecursively(false);
-			highScoresGroup.active = true;
+			highScoresGroup.SetActiveRecursively(true);
 		}
 		else
 		{

@@ -105,6 +105,7 @@ public class LevelBoxGroup : MonoBehaviour, IGMEventListener
 	void ScrollBoxes(int boxesToScroll)
 	{
 		Transform foundBox = null;
+		if(centeredLevelBox == null) FindCenteredLevelBox();
 		
 		if(boxesToScroll == 0)
 		{

@@ -148,6 +148,7 @@ public class LevelPlayer : MonoBehaviour, IGMEventListener {
 	}
 	
 	private void OnDestroy() {
+		Time.timeScale = 1;
 		if(GameManager.Instance.ActiveLevelPlayer == this)
 		{
 			GameManager.Instance.ActiveLevelPlayer = null;

@@ -114,6 +114,34 @@ public class MenuTests : GameTest, IClassFixture<OnlineServer> {
 	}
 
 	[Fact]
+	public void LeavingAPausedLevelLeavesTheMenuRunning() {
+		Menu();
+		Open("Button (Levels)");
+		Host.Click("Button (Play Level) P0L00");
+		Host.RunFrames(70);
+		Assert.True(Host.Click("PauseButton"));
+		Host.RunFrames(40);
+		Assert.True(Host.Click("PauseMenuButton"));
+		Host.RunFrames(63);
+		Open("Button (Levels)");
+		Host.Click("Button (Play Level) P0L00");
+		Host.RunFrames(61);
+		Assert.Equal("LevelPlayer_Promo", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void TheStickPagesFromTheLastFreeLevelAfterItsWin() {
+		PlayerPrefs.SetInt("pack_level_completed_0", 8);
+		PlayerPrefs.SetInt("selected_pack", 0);
+		PlayerPrefs.SetInt("selected_level", 9);
+		PlayerPrefs.SetInt("last_level_won", 1);
+		Menu();
+		Open("Button (Levels)");
+		Stick(-1);
+		Assert.Equal("P0L08", Centred.name);
+	}
+
+	[Fact]
 	public void M4_InfoPanelShowsTheSelectedLevelAndTheModeButtonSwapsToScores() {
 		Menu();
 		Open("Button (Level Info)");
@@ -156,6 +184,11 @@ public class MenuTests : GameTest, IClassFixture<OnlineServer> {
 			Assert.Equal("infoicon", Get<UISprite>("Button (Scores)").spriteName);
 			Assert.Equal("Ann 9.25 Player 12.5 Bob 20", string.Join(" ", Array.ConvertAll(new[] { "Name 1", "Time 1", "Name 2", "Time 2", "Name 3", "Time 3" }, n => Text("Label (Score " + n + ")"))));
 			Assert.Equal(Color.yellow, Get<UILabel>("Label (Score Name 2)").color);
+			// Back to the info and to the scores again: the rows come back.
+			Host.Click("Button (Scores)");
+			Host.Click("Button (Scores)");
+			Host.RunFrames(2);
+			Assert.Equal("Ann", Text("Label (Score Name 1)"));
 			// Paging away puts the old box back to its info.
 			Stick(1);
 			Assert.Equal("worldicon", Get<UISprite>("Button (Scores)").spriteName);
