@@ -11,7 +11,7 @@ public static class GameObjectExtensions {
 	/// MD5 of the UTF-8 bytes of the text as 32 upper-case hex digits.
 	/// </summary>
 	public static string Md5Sum(string text) {
-		byte[] hash = MD5.HashData(Encoding.UTF8.GetBytes(text));
+		byte[] hash = MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(text));
 		StringBuilder sb = new StringBuilder(32);
 		foreach (byte b in hash) {
 			sb.Append(b.ToString("X2"));

@@ -45,10 +45,6 @@ public class Guard : Security, IPatrolable, ISaveRestorable {
 			patrol = new Patrol();
 		}
 		fovDetector = GetComponentInChildren<FOVDetector>();
-		if (fovDetector != null && fovDetector.animatedTransform == null) {
-			// The cone follows this object's position and heading.
-			fovDetector.animatedTransform = transform;
-		}
 		PlayMode = false;
 	}
 

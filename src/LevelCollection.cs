@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.IO;
 using System.Xml;
 
 /// <summary>
@@ -31,8 +30,7 @@ public class LevelCollection
 	public Pack[] Packs;
 	
 	/// <summary>
-	/// Reads the collection from a Resources path, or from a file path when fromResources is
-	/// false. Returns null when the file is missing.
+	/// Reads the collection from a Resources path. Returns null when the file is missing.
 	/// </summary>
 	public static LevelCollection LoadCollectionDataFromFile(string path, bool fromResources)
 	{
@@ -94,12 +92,7 @@ public class LevelCollection
 	
 	private static string ReadText(string path, bool fromResources)
 	{
-		if(fromResources)
-		{
-			TextAsset asset = Resources.Load(path) as TextAsset;
-			return asset != null ? asset.text : null;
-		}
-		
-		return File.Exists(path) ? File.ReadAllText(path) : null;
+		TextAsset asset = Resources.Load(path) as TextAsset;
+		return asset != null ? asset.text : null;
 	}
 }

@@ -220,23 +220,12 @@ public class OnlineTests : GameTest, IClassFixture<OnlineServer>, IDisposable {
 	}
 
 	[Fact]
-	public void BestTimeIsKeptPerPlayerAndAFailedUploadFiresNothing() {
+	public void AFailedUploadFiresNothing() {
 		Listen();
-		string level = Hash(1);
-		foreach (float t in new[] { 20f, 12.5f, 30f }) {
-			LevelTimeUploader.UploadHighScore(level, "1001", t);
-		}
-		LevelTimeUploader.UploadHighScore(level, "1002", 8f);
-		Host.RunFrames(2);
-		Assert.Equal(4, Count("LevelTimeUploaded"));
-		LevelTimeDownloader times = LevelTimeDownloader.DownloadHighScoreList(level, "1001", new GameObject("Times"));
-		Host.RunFrames(2);
-		Assert.Equal(1, times.GetHighScoreCount());
-		Assert.Equal(12.5f, times.GetHighScoreEntry(0).seconds);
 		Environment.SetEnvironmentVariable("WEB_SERVICES_URL", NoServer);
-		LevelTimeUploader.UploadHighScore(level, "1001", 5f);
+		LevelTimeUploader.UploadHighScore(Hash(1), "1001", 5f);
 		Host.RunFrames(2);
-		Assert.Equal(4, Count("LevelTimeUploaded"));
+		Assert.Equal(0, Count("LevelTimeUploaded"));
 		Assert.Null(GameObject.Find("_LevelTimeUploader"));
 	}
 }

@@ -9,7 +9,6 @@ using UnityEngine;
 public class Facebook : P31RestKit.P31Rest
 {
 	static Facebook mInstance;
-	int postCount;
 
 	public static Facebook instance
 	{
@@ -39,10 +38,7 @@ public class Facebook : P31RestKit.P31Rest
 
 	public void postImage(byte[] image, string caption, Action<string, object> completionHandler)
 	{
-		if (image == null || image.Length == 0)
-			Answer(completionHandler, "no image", null);
-		else
-			Post("image of " + image.Length + " bytes, caption \"" + caption + "\"", completionHandler);
+		Post("image of " + image.Length + " bytes, caption \"" + caption + "\"", completionHandler);
 	}
 
 	void Post(string what, Action<string, object> completionHandler)
@@ -52,9 +48,8 @@ public class Facebook : P31RestKit.P31Rest
 			Answer(completionHandler, "not logged in", null);
 			return;
 		}
-		postCount++;
 		Debug.Log("Facebook: posted " + what);
-		Answer(completionHandler, null, new Dictionary<string, object> { { "id", FacebookAndroid.UserId() + "_" + postCount } });
+		Answer(completionHandler, null, new Dictionary<string, object>());
 	}
 
 	static void Answer(Action<string, object> completionHandler, string error, object result)

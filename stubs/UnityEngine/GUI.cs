@@ -59,7 +59,6 @@ namespace UnityEngine
 	{
 		public string text;
 
-		public GUIContent() : this("") { }
 		public GUIContent(string text) { this.text = text; }
 	}
 

@@ -12,7 +12,6 @@ namespace UnityEngine
 		internal readonly List<Component> components = new List<Component>();
 		internal bool activeSelf0 = true, prefab, keep;
 		Transform trans;
-		public string tag = "Untagged";
 		public int layer;
 
 		public GameObject() : this("New Game Object") { }
@@ -27,7 +26,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return trans; } }
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return activeSelf0; } }
 		public bool activeInHierarchy
 		{
@@ -49,12 +47,8 @@ namespace UnityEngine
 			SetActive(state);
 		}
 
-		public bool CompareTag(string t) { return tag == t; }
-
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
 		internal static Component NewComponent(Type t)
 		{
@@ -98,13 +92,7 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-		public Component GetComponent(string type)
-		{
-			Type t = Host.FindType(type);
-			return t == null ? null : GetComponent(t);
-		}
 
-		public Component[] GetComponents(Type type) { return Typed(type, Gather(type, false, false)); }
 		public T[] GetComponents<T>() { return Typed<T>(Gather(typeof(T), false, false)); }
 
 		public Component GetComponentInChildren(Type type)
@@ -113,16 +101,8 @@ namespace UnityEngine
 			return all.Count > 0 ? all[0] : null;
 		}
 		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T)); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return Typed(type, Gather(type, true, includeInactive)); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return Typed<T>(Gather(typeof(T), true, includeInactive)); }
 
-		// An array of the asked element type, so that casts like (Guard[]) work.
-		static Component[] Typed(Type type, List<Component> found)
-		{
-			Array arr = Array.CreateInstance(typeof(Component).IsAssignableFrom(type) ? type : typeof(Component), found.Count);
-			for (int i = 0; i < found.Count; i++) arr.SetValue(found[i], i);
-			return (Component[])arr;
-		}
 		static T[] Typed<T>(List<Component> found)
 		{
 			var arr = new T[found.Count];
@@ -141,22 +121,6 @@ namespace UnityEngine
 			if (children)
 				foreach (Transform child in trans.children) child.gameObject.Gather(type, true, includeInactive, found);
 			return found;
-		}
-
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			bool received = false;
-			foreach (Component c in components.ToArray())
-				if (c is MonoBehaviour && !c.destroyed) received |= Host.Send((Behaviour)c, methodName, value);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
-		}
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-			foreach (Transform child in trans.children.ToArray()) child.gameObject.BroadcastMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
 		}
 
 		// Finds an active scene object by name (a path "a/b" names a child).

@@ -335,8 +335,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			var co = new Coroutine { owner = owner };
-			co.stack.Push(routine);
+			var co = new Coroutine { owner = owner, routine = routine };
 			coroutines.Add(co);
 			Step(co);
 			return co;
@@ -357,7 +356,7 @@ namespace UnityEngine
 					co.done = true;
 					continue;
 				}
-				if ((co.waitFor != null && !co.waitFor.done) || Time.time < co.waitUntil - 1e-4f) continue;
+				if (Time.time < co.waitUntil - 1e-4f) continue;
 				Step(co);
 			}
 			coroutines.RemoveAll(c => c.done);
@@ -368,36 +367,22 @@ namespace UnityEngine
 		{
 			co.lastFrame = Time.frameCount;
 			co.endOfFrame = false;
-			co.waitFor = null;
 			co.waitUntil = 0;
-			while (!co.done) {
-				if (co.stack.Count == 0) {
-					co.done = true;
-					return;
-				}
-				IEnumerator top = co.stack.Peek();
-				bool moved;
-				try {
-					moved = top.MoveNext();
-				} catch (Exception e) {
-					Debug.LogError(e);
-					co.done = true;
-					return;
-				}
-				if (!moved) {
-					co.stack.Pop();
-					continue;
-				}
-				object cur = top.Current;
-				if (cur is IEnumerator) {
-					co.stack.Push((IEnumerator)cur);
-					continue;
-				}
-				if (cur is Coroutine) co.waitFor = (Coroutine)cur;
-				else if (cur is WaitForSeconds) co.waitUntil = Time.time + ((WaitForSeconds)cur).seconds;
-				else if (cur is WaitForEndOfFrame) co.endOfFrame = true;
+			bool moved;
+			try {
+				moved = co.routine.MoveNext();
+			} catch (Exception e) {
+				Debug.LogError(e);
+				co.done = true;
 				return;
 			}
+			if (!moved) {
+				co.done = true;
+				return;
+			}
+			object cur = co.routine.Current;
+			if (cur is WaitForSeconds) co.waitUntil = Time.time + ((WaitForSeconds)cur).seconds;
+			else if (cur is WaitForEndOfFrame) co.endOfFrame = true;
 		}
 	}
 }

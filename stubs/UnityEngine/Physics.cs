@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Physics, Collider, BoxCollider, SphereCollider, Ray, RaycastHit and LayerMask (Unity
-// engine): no collision response; shapes are boxes (unrotated) and spheres in world space, scaled by lossyScale;
+// Stand-in for UnityEngine.Physics, Collider, BoxCollider, Ray, RaycastHit and LayerMask (Unity
+// engine): no collision response; shapes are boxes (unrotated) in world space, scaled by lossyScale;
 // overlapping colliders get OnTriggerEnter/OnTriggerExit each frame; rays hit colliders on the mask's layers.
 using System;
 using System.Collections.Generic;
@@ -10,12 +10,9 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		public bool isTrigger;
-		public Vector3 center;
 
-		internal Vector3 WorldCenter { get { return transform.position + Vector3.Scale(center, transform.lossyScale); } }
 		// Half extents of the shape's world box.
 		internal virtual Vector3 Half { get { return Vector3.zero; } }
-		internal virtual float Radius { get { return -1f; } }
 	}
 
 	public class BoxCollider : Collider
@@ -31,33 +28,16 @@ namespace UnityEngine
 		}
 	}
 
-	public class SphereCollider : Collider
-	{
-		public float radius = 0.5f;
-
-		internal override float Radius
-		{
-			get {
-				Vector3 s = transform.lossyScale;
-				return radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
-			}
-		}
-		internal override Vector3 Half { get { float r = Radius; return new Vector3(r, r, r); } }
-	}
-
 	public struct Ray
 	{
 		public Vector3 origin, direction;
 		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-		public Vector3 GetPoint(float distance) { return origin + direction * distance; }
 	}
 
 	public struct RaycastHit
 	{
-		public Vector3 point, normal;
 		public float distance;
 		public Collider collider;
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
 
 	public struct LayerMask
@@ -80,7 +60,7 @@ namespace UnityEngine
 		public const int DefaultRaycastLayers = ~4;
 		internal static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
-		struct Shape { public Collider c; public Vector3 centre, half; public float r; }
+		struct Shape { public Collider c; public Vector3 centre, half; }
 
 		static List<Shape> Shapes(int mask)
 		{
@@ -90,7 +70,7 @@ namespace UnityEngine
 				foreach (Component comp in go.components) {
 					Collider c = comp as Collider;
 					if (c != null && c.enabled && !c.destroyed)
-						list.Add(new Shape { c = c, centre = c.WorldCenter, half = c.Half, r = c.Radius });
+						list.Add(new Shape { c = c, centre = c.transform.position, half = c.Half });
 				}
 			}
 			return list;
@@ -99,14 +79,7 @@ namespace UnityEngine
 		static bool Overlap(Shape a, Shape b)
 		{
 			Vector3 d = b.centre - a.centre;
-			if (Math.Abs(d.x) >= a.half.x + b.half.x || Math.Abs(d.y) >= a.half.y + b.half.y || Math.Abs(d.z) >= a.half.z + b.half.z)
-				return false;
-			if (a.r >= 0 && b.r >= 0) return d.sqrMagnitude < (a.r + b.r) * (a.r + b.r);
-			if (a.r < 0 && b.r < 0) return true;
-			Shape box = a.r < 0 ? a : b, ball = a.r < 0 ? b : a;
-			Vector3 p = ball.centre - box.centre;
-			Vector3 q = new Vector3(Mathf.Clamp(p.x, -box.half.x, box.half.x), Mathf.Clamp(p.y, -box.half.y, box.half.y), Mathf.Clamp(p.z, -box.half.z, box.half.z));
-			return (p - q).sqrMagnitude < ball.r * ball.r;
+			return Math.Abs(d.x) < a.half.x + b.half.x && Math.Abs(d.y) < a.half.y + b.half.y && Math.Abs(d.z) < a.half.z + b.half.z;
 		}
 
 		// Sends OnTriggerEnter for pairs that began to overlap and OnTriggerExit for pairs that stopped,
@@ -153,30 +126,20 @@ namespace UnityEngine
 			bool any = false;
 			foreach (Shape s in Shapes(layerMask)) {
 				float t;
-				Vector3 n;
-				if (!Hit(ray, s, out t, out n) || t > distance || (any && t >= hitInfo.distance)) continue;
+				if (!Hit(ray, s, out t) || t > distance || (any && t >= hitInfo.distance)) continue;
 				any = true;
-				hitInfo = new RaycastHit { collider = s.c, distance = t, point = ray.GetPoint(t), normal = n };
+				hitInfo = new RaycastHit { collider = s.c, distance = t };
 			}
 			return any;
 		}
 
 		// Distance along the ray to the shape's surface; a ray starting inside a shape does not hit it.
-		static bool Hit(Ray ray, Shape s, out float t, out Vector3 normal)
+		static bool Hit(Ray ray, Shape s, out float t)
 		{
 			t = 0;
-			normal = Vector3.zero;
 			Vector3 o = ray.origin - s.centre, d = ray.direction;
-			if (s.r >= 0) {
-				float b = Vector3.Dot(o, d), c = o.sqrMagnitude - s.r * s.r, disc = b * b - c;
-				if (c <= 0 || disc < 0) return false;
-				t = -b - (float)Math.Sqrt(disc);
-				normal = (o + d * t).normalized;
-				return t >= 0;
-			}
 			float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
 			float[] os = { o.x, o.y, o.z }, ds = { d.x, d.y, d.z }, hs = { s.half.x, s.half.y, s.half.z };
-			int axis = 0;
 			for (int i = 0; i < 3; i++) {
 				if (Math.Abs(ds[i]) < 1e-9f) {
 					if (Math.Abs(os[i]) > hs[i]) return false;
@@ -184,13 +147,11 @@ namespace UnityEngine
 				}
 				float t1 = (-hs[i] - os[i]) / ds[i], t2 = (hs[i] - os[i]) / ds[i];
 				if (t1 > t2) { float x = t1; t1 = t2; t2 = x; }
-				if (t1 > tmin) { tmin = t1; axis = i; }
+				if (t1 > tmin) tmin = t1;
 				tmax = Math.Min(tmax, t2);
 			}
 			if (tmin > tmax || tmin < 0) return false;
 			t = tmin;
-			float sign = ds[axis] > 0 ? -1f : 1f;
-			normal = axis == 0 ? new Vector3(sign, 0, 0) : axis == 1 ? new Vector3(0, sign, 0) : new Vector3(0, 0, sign);
 			return true;
 		}
 	}

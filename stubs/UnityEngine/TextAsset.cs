@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine.TextAsset (Unity engine): the text of a file under Resources/.
-using System.Text;
-
 namespace UnityEngine
 {
 	public class TextAsset : Object
@@ -10,6 +8,5 @@ namespace UnityEngine
 		internal TextAsset(string text) { content = text; }
 
 		public string text { get { return content; } }
-		public byte[] bytes { get { return Encoding.UTF8.GetBytes(content); } }
 	}
 }

@@ -1,11 +1,10 @@
 // Stand-in for UnityEngine.Transform (Unity engine): position hierarchy by translation only (a child's
 // position is its parent's plus its local position); scales multiply for lossyScale; rotations compose.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform parent0;
 		internal readonly List<Transform> children = new List<Transform>();
@@ -27,15 +26,12 @@ namespace UnityEngine
 			set { localRotation = parent0 == null ? value : Quaternion.Inverse(parent0.rotation) * value; }
 		}
 
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-
 		public Vector3 lossyScale
 		{
 			get { return parent0 == null ? localScale : Vector3.Scale(parent0.lossyScale, localScale); }
 		}
 
 		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 up
 		{
 			get { return rotation * Vector3.up; }
@@ -55,7 +51,6 @@ namespace UnityEngine
 			Vector3 dir = worldPosition - position;
 			if (dir.sqrMagnitude > 1e-10f) rotation = Quaternion.LookRotation(dir, worldUp);
 		}
-		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
 
 
 
@@ -112,7 +107,5 @@ namespace UnityEngine
 			return t;
 		}
 		public Transform FindChild(string name) { return Find(name); }
-
-		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 	}
 }
