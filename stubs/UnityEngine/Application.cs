@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Application (Unity engine): an Android player that is online; LoadLevel runs the
 // scene builder registered with Host; OpenURL only logs the address.
-using System;
 
 namespace UnityEngine
 {

@@ -52,8 +52,6 @@ namespace UnityEngine
 			if (dir.sqrMagnitude > 1e-10f) rotation = Quaternion.LookRotation(dir, worldUp);
 		}
 
-
-
 		// Setting the parent keeps the world position and scale, as Unity does.
 		public Transform parent
 		{

@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.Vector2 (Unity engine): a plain 2-component float vector.
-using System;
 
 namespace UnityEngine
 {
