@@ -8,12 +8,7 @@ using Xunit;
 public class FacebookTests : GameTest, IDisposable {
 	const string Offline = "The Internet connection appears to be offline.";
 
-	class Recorder : IGMEventListener {
-		public List<string> Heard = new List<string>();
-		public void EventFired(GMEvent e) { Heard.Add(e.EventType); }
-	}
-
-	readonly Recorder events = new Recorder();
+	readonly EventRecorder events = new EventRecorder();
 
 	public FacebookTests() {
 		Environment.SetEnvironmentVariable("FACEBOOK_USER", "2002:Ann Smith");
@@ -80,7 +75,7 @@ public class FacebookTests : GameTest, IDisposable {
 			Assert.Contains("label \"[Not logged in]\"", Screen("Label (Facebook Name)"));
 			Assert.Contains("windowframe_red", Screen("Sprite (Facebook Box)"));
 		}
-		Assert.Equal(2, events.Heard.FindAll(e => e == "FacebookLoggedOut").Count);
+		Assert.Equal(2, events.Of("FacebookLoggedOut").Length);
 		Transform widget = GameObject.Find("FacebookWidget").transform;
 		Host.Click("Button (Close Facebook)");
 		Host.RunFrames(25);
@@ -130,7 +125,7 @@ public class FacebookTests : GameTest, IDisposable {
 		Assert.True(GameManager.Instance.ActiveLevelPlayer.HasPostedLevelTimeToFacebook);
 		Assert.Contains("label \"Shared\"", Screen("ShareButton"));
 		Assert.Matches("^I escaped from First Steps in [0-9.,]+ seconds!$", ScreenshotManager.GenerateCaption());
-		Assert.Contains("PostedScoreToFacebook", events.Heard);
+		Assert.NotEmpty(events.Of("PostedScoreToFacebook"));
 	}
 
 	[Fact]
@@ -144,7 +139,7 @@ public class FacebookTests : GameTest, IDisposable {
 		events.Heard.Clear();
 		Answer("UpdateFriendsListCompletionHandler", null, new Dictionary<string, object> { { "data", data } });
 		Assert.Equal("5005:Dan Roe,100001234567890:Fay Big", Friends());
-		Assert.Equal(new[] { "FacebookFriendsListUpdated" }, events.Heard);
+		Assert.Equal(new[] { "FacebookFriendsListUpdated" }, events.Heard.ConvertAll(e => e.EventType));
 		Answer("UpdateFriendsListCompletionHandler", null, data);
 		Assert.Equal(0, Fb.FriendCount);
 		Assert.Null(Fb.GetFriend(0));
@@ -161,7 +156,7 @@ public class FacebookTests : GameTest, IDisposable {
 		Assert.False(Fb.LoggedIn);
 		Assert.False(Fb.IsSessionValid());
 		Assert.Null(Fb.Id);
-		Assert.Contains("FacebookLoggedOut", events.Heard);
+		Assert.NotEmpty(events.Of("FacebookLoggedOut"));
 	}
 
 	[Fact]

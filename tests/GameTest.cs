@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -30,5 +31,12 @@ public abstract class GameTest {
 
 	protected static string Screen(string prefix = "") {
 		return Host.Describe(prefix);
+	}
+
+	/// <summary>Keeps every event fired through the GameManager once registered.</summary>
+	protected class EventRecorder : IGMEventListener {
+		public List<GMEvent> Heard = new List<GMEvent>();
+		public void EventFired(GMEvent e) { Heard.Add(e); }
+		public GMEvent[] Of(string type) { return Heard.FindAll(e => e.EventType == type).ToArray(); }
 	}
 }

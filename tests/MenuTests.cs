@@ -259,22 +259,16 @@ public class MenuTests : GameTest, IClassFixture<OnlineServer> {
 		piece.position = new Vector3(-1.999f, 0, 0);
 		Host.RunFrames(1);
 		Assert.Equal(4, piece.position.x, 2);
-		int heard = 0;
-		Listener listener = new Listener { Heard = e => heard += e.EventType == "CreditsPanel_In" ? 1 : 0 };
-		GameManager.Instance.RegisterIGMEventListener(listener);
+		EventRecorder events = new EventRecorder();
+		GameManager.Instance.RegisterIGMEventListener(events);
 		Host.Click("Button (Credits)");
 		Assert.Null(UICamera.selectedObject);
 		Host.RunFrames(30);
 		Host.Click("Button (Credits)");
-		Assert.Equal(1, heard);
+		Assert.Single(events.Of("CreditsPanel_In"));
 		Host.RunFrames(31);
 		Host.Click("Button (Credits)");
-		Assert.Equal(2, heard);
-	}
-
-	class Listener : IGMEventListener {
-		public Action<GMEvent> Heard;
-		public void EventFired(GMEvent e) { Heard(e); }
+		Assert.Equal(2, events.Of("CreditsPanel_In").Length);
 	}
 
 	[Fact]

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -50,12 +49,7 @@ public class OnlineTests : GameTest, IClassFixture<OnlineServer>, IDisposable {
 	const string GhostEmail = "tester@games.example", GhostLevel = "F7C898DE3F034B59A6BAAD7CA712BCBE";
 	const string NoServer = "http://127.0.0.1:9";
 	readonly OnlineServer server;
-	readonly List<GMEvent> heard = new List<GMEvent>();
-
-	class Listener : IGMEventListener {
-		public List<GMEvent> Heard;
-		public void EventFired(GMEvent e) { Heard.Add(e); }
-	}
+	readonly EventRecorder events = new EventRecorder();
 
 	public OnlineTests(OnlineServer server) {
 		this.server = server;
@@ -71,11 +65,11 @@ public class OnlineTests : GameTest, IClassFixture<OnlineServer>, IDisposable {
 	}
 
 	void Listen() {
-		GameManager.Instance.RegisterIGMEventListener(new Listener { Heard = heard });
+		GameManager.Instance.RegisterIGMEventListener(events);
 	}
 
 	int Count(string type) {
-		return heard.FindAll(e => e.EventType == type).Count;
+		return events.Of(type).Length;
 	}
 
 	static void Play(int level, bool fromServer = false) {
@@ -198,7 +192,7 @@ public class OnlineTests : GameTest, IClassFixture<OnlineServer>, IDisposable {
 		Host.RunFrames(3);
 		Assert.Equal(DownloadState.Error, missing.State);
 		Assert.Equal(1, Count("xmlDownloadError"));
-		Assert.Same(missing, heard[0].EventArgs[0]);
+		Assert.Same(missing, events.Heard[0].EventArgs[0]);
 	}
 
 	[Fact]

@@ -5,13 +5,7 @@ using Xunit;
 
 /// <summary>Playing a level (jobs P1–P7) through scene LevelPlayer_Promo, and the rules they rest on.</summary>
 public class PlayTests : GameTest {
-	class Recorder : IGMEventListener {
-		public List<GMEvent> Heard = new List<GMEvent>();
-		public void EventFired(GMEvent e) { Heard.Add(e); }
-		public GMEvent[] Of(string type) { return Heard.Where(e => e.EventType == type).ToArray(); }
-	}
-
-	readonly Recorder events = new Recorder();
+	readonly EventRecorder events = new EventRecorder();
 
 	static LevelPlayer Player { get { return GameManager.Instance.ActiveLevelPlayer; } }
 
