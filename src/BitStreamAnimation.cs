@@ -101,13 +101,14 @@ public class BitStreamAnimation : MonoBehaviour {
 		Transform cameraTrans = Camera.main.transform;
 		
 		if (timer >= timeBetweenSpawn && ShouldSpawnMoreBits()) {
-			// Leftover time carries into the new quad's start position, keeping spacing even when
-			// frames are long.
-			timer -= timeBetweenSpawn;
+			// Leftover time, under one spawn interval, carries into the new quad's start position as a
+			// fraction of its flight, keeping spacing even when frames are long.
+			timer %= timeBetweenSpawn;
 			GameObject qm = GetQuadOrMakeNew();
-			bitQuads.Add(new GameObjectAndFloat(qm, timer));
+			bitQuads.Add(new GameObjectAndFloat(qm, timer / fullMovementTime));
 			Material bitMaterial = bitMaterials[UnityEngine.Random.Range(0, bitMaterials.Length)];
 			qm.renderer.material = bitMaterial;
+			qm.renderer.material.SetTintColor(qm.renderer.material.GetTintColor().ColorWithAlpha(alpha));
 		}
 		
 		// set then clear animating quads

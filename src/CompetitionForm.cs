@@ -137,6 +137,7 @@ public class CompetitionForm : MonoBehaviour, IGMEventListener {
 				submitButton.isEnabled = true;
 				submitButtonLabel.text = "Retry Entry";
 				errorLabel.text = "Sorry, there was an error with the server.";
+				wwwRequest = null;
 			}
 		}
 	}

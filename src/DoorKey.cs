@@ -253,9 +253,8 @@ public class DoorKey : MonoBehaviour, IGMEventListener, IResettable, ISaveRestor
 	public void ToXML(XmlDocument doc, XmlElement parent) {
 		XmlElement doorKeyElt = doc.CreateElement("DoorKey");
 		parent.AppendChild(doorKeyElt);
-		// The seconds-to-steal value is not written here, so a saved key reloads with the default
-		// or whatever was set earlier.
 		doorKeyElt.SetAttribute("guid", doorGuid.ToString());
+		doorKeyElt.SetAttribute("secondsToSteal", SecondsToSteal.ToString());
 		doorKeyElt.SetAttribute("r", KeyColor.r.ToString());
 		doorKeyElt.SetAttribute("g", KeyColor.g.ToString());
 		doorKeyElt.SetAttribute("b", KeyColor.b.ToString());

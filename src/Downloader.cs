@@ -46,7 +46,7 @@ public class Downloader : MonoBehaviour
     {
       // Bundles are looked up by URL in a static cache, so this stays valid for a URL downloaded
       // by any Downloader instance.
-      return (downloadedBundles == null) ? null : downloadedBundles.ContainsKey(url) ? downloadedBundles[url] : null;
+      return (downloadedBundles == null || url == null) ? null : downloadedBundles.ContainsKey(url) ? downloadedBundles[url] : null;
     }
   }
   public string downloadUrl
@@ -142,6 +142,7 @@ public class Downloader : MonoBehaviour
           // Retry downloading up to 5 times
           if (downloader.error.Contains("timed out") && timeouts < 5)
           {
+            downloader.Dispose();
             downloader = null;
             StartDownload(url);
             timeouts++;
@@ -155,15 +156,14 @@ public class Downloader : MonoBehaviour
         }
         else if (downloader.isDone)
         {
-          // Only URLs with these bundle suffixes are cached; Add throws if the same URL is already
-          // present.
+          // Only URLs with these bundle suffixes are cached; a URL fetched again replaces its entry.
           if (url.Contains(".unity3d.PC") || url.Contains(".unity3d.iOS"))
           {
             if (downloadedBundles == null)
             {
               downloadedBundles = new Dictionary<string, AssetBundle>();
             }
-            downloadedBundles.Add(url, downloader.assetBundle);
+            downloadedBundles[url] = downloader.assetBundle;
           }
           state = DownloadState.Completed;
         }

@@ -56,8 +56,13 @@ public class FBPostScreenshotButton : MonoBehaviour, IGMEventListener
 		} else if (e.EventType == "FacebookLoggedOut") {
 			SetButtonEnabled(false);
 		} else if (e.EventType == "FacebookPublishPermissionsGranted") {
-			OnClick();
-			SetButtonEnabled(true);
+			// Posts only the share that asked for the permission; OnClick leaves the button off.
+			if (waitingForPermissions) {
+				waitingForPermissions = false;
+				OnClick();
+			} else {
+				SetButtonEnabled(true);
+			}
 		} else if (e.EventType == "FacebookPublishPermissionsRevoked") {
 			// Allow them to try again...?
 			SetButtonEnabled(true);

@@ -228,7 +228,7 @@ public class FOVDetector : MonoBehaviour {
 		// Set all triangle points
 		tris.Clear();
 		// for each (normal) base division
-		for (int i = 0; i < baseDivisions + extra - 2; ++i) {
+		for (int i = 0; i < baseDivisions + extra; ++i) {
 			// skipped vertices do not start a triangle
 			if (skips[i]) continue;
 

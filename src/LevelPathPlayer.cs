@@ -16,6 +16,7 @@ public class LevelPathPlayer : MonoBehaviour {
 	private bool dataLoaded;
 	
 	private GameTimer gameTimer;
+	private float playbackStart;
 	private int idx;
 	
 	void Awake()
@@ -51,11 +52,11 @@ public class LevelPathPlayer : MonoBehaviour {
 				Debug.Log("LevelPathPlayer: Loaded " + timeValues.Count + " data points.");
 				dataLoaded = true;
 				idx = 0;
-				// Playback time is reset only once the data arrives, so the replay starts from the
-				// download point rather than from level load.
-				gameTimer.Time = 0;
+				// Playback time counts from when the data arrives, so the replay starts from the
+				// download point rather than from level load; the level's own timer is left running.
+				playbackStart = gameTimer.Time;
 			}
-			else if(idx < timeValues.Count && timeValues[idx] < gameTimer.Time)
+			else if(idx < timeValues.Count && timeValues[idx] < gameTimer.Time - playbackStart)
 			{
 				Vector3 newPos = this.transform.position;
 				newPos.x = posValues[idx].x;

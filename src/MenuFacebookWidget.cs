@@ -166,6 +166,7 @@ public class MenuFacebookWidget : MonoBehaviour, IGMEventListener
     else if(e.EventType == "PauseLevel")
     {
       mainWidgetOpen = true;
+      if (privacyOpen) buttonLabel.text = "Log in";
       privacyOpen = false;
     }
     else if (e.EventType == "LevelWon")
@@ -175,6 +176,7 @@ public class MenuFacebookWidget : MonoBehaviour, IGMEventListener
     else if (e.EventType == "FacebookWidgetClose")
     {
       mainWidgetOpen = false;
+      if (privacyOpen) buttonLabel.text = "Log in";
       privacyOpen = false;
     }
     else if (e.EventType == "MenuBoxOpened" && ((e.EventArgs[0] as MenuBox).gameObject.name == "TopLevelBox"))
@@ -194,6 +196,7 @@ public class MenuFacebookWidget : MonoBehaviour, IGMEventListener
     }
     else if (e.EventType == "LevelBoxPlayButtonPressed")
     {
+      if (privacyOpen) buttonLabel.text = "Log in";
       privacyOpen = false;
       mainWidgetOpen = false;
     }

@@ -29,11 +29,14 @@ public class MusicManager : MonoBehaviour, IGMEventListener {
 
 	/// <summary>
 	/// Volume property between [0, 1] that scales MusicManager
-	/// playback (not including effects).
+	/// playback and its effects.
 	/// </summary>
 	public float Volume {
 		get { return volumeScale; }
-		set { volumeScale = Mathf.Clamp01(value); }
+		set {
+			volumeScale = Mathf.Clamp01(value);
+			SetVolume(this.unscaledVolume);
+		}
 	}
 
 	// Singleton
@@ -228,7 +231,7 @@ public class MusicManager : MonoBehaviour, IGMEventListener {
 				audio.panLevel = 0.0f;
 				audio.clip = this.sfx[i];
 				audio.loop = false;
-				audio.volume = effectVolume;
+				audio.volume = this.volumeScale * effectVolume;
 				audio.Play();
 				this.sfxSources.Add(audio);
 				this.sfxVolumes.Add(effectVolume);

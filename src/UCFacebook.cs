@@ -92,6 +92,13 @@ public class UCFacebook : MonoBehaviour
 		prevRealTimeSinceStartup = Time.realtimeSinceStartup;
 	}
 	
+	void OnEnable()
+	{
+		// Update is switched off between requests, so the real-time delta restarts when it comes
+		// back on and the idle time is not counted.
+		prevRealTimeSinceStartup = Time.realtimeSinceStartup;
+	}
+	
 	void OnDestroy()
 	{
 		if (!applicationIsQuitting)
@@ -109,8 +116,7 @@ public class UCFacebook : MonoBehaviour
 	private float updateFriendsListTimer = -1.0f;
 	void Update()
 	{
-		// Measured manually because Update is switched off between requests; Time.deltaTime would
-		// not cover the disabled period.
+		// Measured manually in unscaled real time, so the delays run while the game is paused.
 		float deltaTime = Time.realtimeSinceStartup - prevRealTimeSinceStartup;
 		prevRealTimeSinceStartup = Time.realtimeSinceStartup;
 		
@@ -128,7 +134,7 @@ public class UCFacebook : MonoBehaviour
 		if (updateFriendsListTimer > 0.0f)
 		{
 			updateFriendsListTimer -= deltaTime;
-			if (updateFriendsListTimer < 0.0f)
+			if (updateFriendsListTimer <= 0.0f)
 			{
 				UpdateFriendsList();
 			}
@@ -376,12 +382,11 @@ public class UCFacebook : MonoBehaviour
 								
 								if (dataChunkKey == "uid")
 								{
-									// The uid arrives as a double, and its string form becomes
-									// fbId, so it may not match the string id from the "me"
-									// request.
+									// The uid arrives as a double; written as a whole number it
+									// matches the string id from the "me" request.
 									if (dataChunk[dataChunkKey].GetType() == typeof(double))
 									{
-										fbId = dataChunk[dataChunkKey].ToString();
+										fbId = ((long) (double) dataChunk[dataChunkKey]).ToString();
 									}
 									else
 									{

@@ -71,8 +71,12 @@ public class UCFacebookGUI : MonoBehaviour
 			if (GUI.Button(new Rect(224, 200, 200, 30), "Get high scores"))
 			{
 				TiledLevel level = (TiledLevel) FindObjectOfType(typeof(TiledLevel));
-				// Passes the player's Id, which is null until the id request completes.
-				LevelTimeDownloader.DownloadHighScoreList(level.LevelHash, UCFacebook.Instance.Id, gameObject);
+				// Only where a level is loaded. Passes the player's Id, which is null until the id
+				// request completes.
+				if (level != null)
+				{
+					LevelTimeDownloader.DownloadHighScoreList(level.LevelHash, UCFacebook.Instance.Id, gameObject);
+				}
 			}
 		}
 		

@@ -94,6 +94,8 @@ public class FacebookTests : GameTest, IDisposable {
 		Host.RunFrames(2);
 		Assert.Contains("GUI: Id: 2002\nGUI: Name: Ann Smith\n", Screen("-"));
 		Assert.Contains("GUI: Bob Jones\nGUI: Cat Lee\nGUI: Get high scores\n", Screen("-"));
+		// The menu has no level to ask the scores of.
+		Assert.DoesNotContain("Error", Log(() => { Host.PressGUIButton("Get high scores"); Host.RunFrames(2); }));
 		// The menu's test message button (F3) posts only while logged in.
 		Assert.Contains("posted message", Log(() => { Host.Click("Button (FB Test Message)"); Host.RunFrames(2); }));
 		Host.PressGUIButton("Log out");
@@ -101,6 +103,13 @@ public class FacebookTests : GameTest, IDisposable {
 		Assert.Contains("GUI: Not logged in.\n", Screen("-"));
 		Assert.False(Fb.IsSessionValid());
 		Assert.DoesNotContain("posted", Log(() => { Host.Click("Button (FB Test Message)"); Host.RunFrames(2); }));
+		// After a long time logged out, the id again comes 2 s after log-in.
+		Host.RunFrames(600);
+		Host.PressGUIButton("Log in to Facebook");
+		Host.RunFrames(60);
+		Assert.Null(Fb.Id);
+		Host.RunFrames(70);
+		Assert.Equal("2002", Fb.Id);
 	}
 
 	[Fact]
@@ -124,6 +133,7 @@ public class FacebookTests : GameTest, IDisposable {
 		Assert.True(Fb.HasPublishPermissions());
 		Assert.True(GameManager.Instance.ActiveLevelPlayer.HasPostedLevelTimeToFacebook);
 		Assert.Contains("label \"Shared\"", Screen("ShareButton"));
+		Assert.Contains("ShareButton: button off", Screen("ShareButton"));
 		Assert.Matches("^I escaped from First Steps in [0-9.,]+ seconds!$", ScreenshotManager.GenerateCaption());
 		Assert.NotEmpty(events.Of("PostedScoreToFacebook"));
 	}

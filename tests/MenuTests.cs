@@ -289,6 +289,10 @@ public class MenuTests : GameTest, IClassFixture<OnlineServer> {
 		Host.RunFrames(10);
 		Assert.Contains("playing at 0.50", Screen("MusicManager"));
 		GameManager.Instance.FireEventWithName("StopMusic");
+		music.PlayMusic("Impact Prelude");
+		music.Volume = 0.5f;
+		Assert.Contains("Impact Prelude playing at 0.50", Screen("MusicManager"));
+		GameManager.Instance.FireEventWithName("StopMusic");
 		Host.RunFrames(1);
 		Assert.DoesNotContain("audio", Screen("MusicManager"));
 	}

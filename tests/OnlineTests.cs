@@ -161,6 +161,11 @@ public class OnlineTests : GameTest, IClassFixture<OnlineServer>, IDisposable {
 		Vector3 ghost = GameObject.Find("PathGhost").transform.position;
 		Assert.Equal(BitConverter.ToSingle(blob, blob.Length - 8), ghost.x);
 		Assert.Equal(BitConverter.ToSingle(blob, blob.Length - 4), ghost.z);
+		// A ghost whose path arrives during play leaves the level's clock running.
+		float clock = GameManager.Instance.ActiveLevelPlayer.Timer.Time;
+		new GameObject("LateGhost").AddComponent<LevelPathPlayer>();
+		Host.RunFrames(2);
+		Assert.True(GameManager.Instance.ActiveLevelPlayer.Timer.Time > clock);
 	}
 
 	[Fact]
@@ -201,15 +206,18 @@ public class OnlineTests : GameTest, IClassFixture<OnlineServer>, IDisposable {
 		// The server routes by path, so the query only marks the address as a bundle's.
 		string url = "http://games.example/webassets/levels/0.level?asset=.unity3d.PC";
 		Downloader first = new GameObject("First").AddComponent<Downloader>();
+		Downloader twin = new GameObject("Twin").AddComponent<Downloader>();
 		first.StartDownload(url);
+		twin.StartDownload(url);
 		Host.RunFrames(2);
 		Assert.Equal(DownloadState.Completed, first.State);
+		Assert.Equal(DownloadState.Completed, twin.State);
 		Environment.SetEnvironmentVariable("WEB_SERVICES_URL", NoServer);
 		Downloader second = new GameObject("Second").AddComponent<Downloader>();
 		second.StartDownload(url);
 		Assert.Equal(DownloadState.Completed, second.State);
 		Host.RunFrames(1);
-		Assert.Equal(2, Count("xmlDownloadComplete"));
+		Assert.Equal(3, Count("xmlDownloadComplete"));
 		Assert.NotNull(second.assetBundle);
 	}
 

@@ -78,6 +78,9 @@ public class PlayTests : GameTest {
 	[Fact]
 	public void P3_TheSecondGuardSeesThePlayerAndTheLevelIsLost() {
 		LevelPlayer player = Play(2);
+		// The vision cone's fan reaches its last ray.
+		Mesh cone = All<FOVDetector>()[0].GetComponent<MeshFilter>().mesh;
+		Assert.Contains(cone.vertices.Length - 1, cone.triangles);
 		Walk("Vertical", 1, 80);
 		Host.RunFrames(40);
 		Assert.Equal(LevelState.Lost, player.CurrentLevelState);
@@ -248,6 +251,13 @@ public class PlayTests : GameTest {
 		Assert.Equal(new Vector3(1, 0, 3), key.transform.position);
 		Assert.Equal(new Color(0, 1, 1, 1), key.KeyColor);
 		Assert.Equal(new[] { new KeyValuePair<int, int>(5, 4), new KeyValuePair<int, int>(9, 4) }, key.DoorCoordinates);
+		// A saved key keeps its steal time.
+		key.SecondsToSteal = 4.5f;
+		System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+		key.ToXML(doc, (System.Xml.XmlElement) doc.AppendChild(doc.CreateElement("level")));
+		key.SecondsToSteal = 3f;
+		key.FromXML(doc.DocumentElement["DoorKey"], level);
+		Assert.Equal(4.5f, key.SecondsToSteal);
 		Guard guard = All<Guard>()[0];
 		Assert.Equal(new[] { 2, 8 }, guard.patrol.Waypoints.Select(w => w.x));
 		Assert.All(guard.patrol.Waypoints, w => Assert.Equal(2, w.timeStandingAtWaypoint));

@@ -46,6 +46,8 @@ namespace UnityEngine
 		public AssetBundle assetBundle { get { return error == null ? new AssetBundle() : null; } }
 		// Nothing in the game reads a downloaded picture or bundle's content: a blank 8 x 8 picture.
 		public Texture2D texture { get { return new Texture2D(8, 8); } }
+		// The request finished in the constructor and holds nothing to release.
+		public void Dispose() { }
 	}
 
 	public class WWWForm
