@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Facebook (jobs F1–F3) through the scenes and the sign-in stand-in, and the rules they rest on.</summary>
+/// <summary>Facebook through the scenes and the sign-in stand-in, and the rules they rest on.</summary>
 public class FacebookTests : GameTest, IDisposable {
 	const string Offline = "The Internet connection appears to be offline.";
 
@@ -57,7 +57,7 @@ public class FacebookTests : GameTest, IDisposable {
 	}
 
 	[Fact]
-	public void F1_WidgetLogsInThroughThePrivacyPromptOutAndInAgainAndSlidesOnEvents() {
+	public void WidgetLogsInThroughThePrivacyPromptOutAndInAgainAndSlidesOnEvents() {
 		Load("MainMenu");
 		for (int round = 0; round < 2; round++) {
 			Host.Click("Button (Facebook Login)");
@@ -86,7 +86,7 @@ public class FacebookTests : GameTest, IDisposable {
 	}
 
 	[Fact]
-	public void F2_OverlayShowsIdNameAndFriendsAfterLogInAndLogsOut() {
+	public void OverlayShowsIdNameAndFriendsAfterLogInAndLogsOut() {
 		Load("MainMenu");
 		Host.PressGUIButton("Log in to Facebook");
 		Host.RunFrames(310);
@@ -96,7 +96,7 @@ public class FacebookTests : GameTest, IDisposable {
 		Assert.Contains("GUI: Bob Jones\nGUI: Cat Lee\nGUI: Get high scores\n", Screen("-"));
 		// The menu has no level to ask the scores of.
 		Assert.DoesNotContain("Error", Log(() => { Host.PressGUIButton("Get high scores"); Host.RunFrames(2); }));
-		// The menu's test message button (F3) posts only while logged in.
+		// The menu's test message button posts only while logged in.
 		Assert.Contains("posted message", Log(() => { Host.Click("Button (FB Test Message)"); Host.RunFrames(2); }));
 		Host.PressGUIButton("Log out");
 		Host.RunFrames(2);
@@ -113,7 +113,7 @@ public class FacebookTests : GameTest, IDisposable {
 	}
 
 	[Fact]
-	public void F3_ShareIsOffUntilLogInThenAsksPermissionAndPostsTheCaptionedScreenshot() {
+	public void ShareIsOffUntilLogInThenAsksPermissionAndPostsTheCaptionedScreenshot() {
 		PlayerPrefs.SetInt("play_levelid", 0);
 		PlayerPrefs.SetInt("selected_pack", 0);
 		PlayerPrefs.SetString("gui_level_name", "First Steps");

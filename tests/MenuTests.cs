@@ -30,7 +30,7 @@ public class MenuTests : GameTest, IClassFixture<OnlineServer> {
 	}
 
 	[Fact]
-	public void M1_SplashClosesItselfThenButtonsAndFire2MoveBetweenBoxesAndLoadScenes() {
+	public void SplashClosesItselfThenButtonsAndFire2MoveBetweenBoxesAndLoadScenes() {
 		Load("MainMenu");
 		Assert.Equal(MenuBox.BoxState.Open, State("SplashBox"));
 		Host.RunFrames(305);
@@ -68,7 +68,7 @@ public class MenuTests : GameTest, IClassFixture<OnlineServer> {
 	}
 
 	[Fact]
-	public void M2_CarouselShowsTheFreeLevelsLocksTheRestOffersThePackAndPagesByStick() {
+	public void CarouselShowsTheFreeLevelsLocksTheRestOffersThePackAndPagesByStick() {
 		Menu();
 		Open("Button (Levels)");
 		Assert.Equal(12, UnityEngine.Object.FindObjectsOfType(typeof(LevelBox)).Length);
@@ -93,7 +93,7 @@ public class MenuTests : GameTest, IClassFixture<OnlineServer> {
 	}
 
 	[Fact]
-	public void M3_PlayingTheCentredLevelLoadsItAndAWinBringsTheCarouselBackOnTheNextLevel() {
+	public void PlayingTheCentredLevelLoadsItAndAWinBringsTheCarouselBackOnTheNextLevel() {
 		Menu();
 		Open("Button (Levels)");
 		Host.Click("Button (Play Level) P0L00");
@@ -142,7 +142,7 @@ public class MenuTests : GameTest, IClassFixture<OnlineServer> {
 	}
 
 	[Fact]
-	public void M4_InfoPanelShowsTheSelectedLevelAndTheModeButtonSwapsToScores() {
+	public void InfoPanelShowsTheSelectedLevelAndTheModeButtonSwapsToScores() {
 		Menu();
 		Open("Button (Level Info)");
 		Host.Click("Button (Level 3)");
@@ -166,7 +166,7 @@ public class MenuTests : GameTest, IClassFixture<OnlineServer> {
 	}
 
 	[Fact]
-	public void M5_ScoresButtonShowsTheCentredLevelsBestTimesOfThePlayerAndFriends() {
+	public void ScoresButtonShowsTheCentredLevelsBestTimesOfThePlayerAndFriends() {
 		Environment.SetEnvironmentVariable("FACEBOOK_FRIENDS", "2002:Ann,3003:Bob");
 		try {
 			string hash = GameObjectExtensions.Md5Sum(((TextAsset)Resources.Load("Levels/Pack0/Level0")).text);
@@ -199,7 +199,7 @@ public class MenuTests : GameTest, IClassFixture<OnlineServer> {
 	}
 
 	[Fact]
-	public void M6_CancelledPurchaseGivesTheBuyButtonBackAndRestoreRestsThreeSeconds() {
+	public void CancelledPurchaseGivesTheBuyButtonBackAndRestoreRestsThreeSeconds() {
 		Menu();
 		Assert.True(Host.Click("Button (Restore Purchases)"));
 		Assert.False(Host.Click("Button (Restore Purchases)"));
@@ -228,7 +228,7 @@ public class MenuTests : GameTest, IClassFixture<OnlineServer> {
 	}
 
 	[Fact]
-	public void M7_CreditsSlideInAndOutAndTheStickPagesTheInstructions() {
+	public void CreditsSlideInAndOutAndTheStickPagesTheInstructions() {
 		Menu();
 		Host.Click("Button (Credits)");
 		Host.RunFrames(61);
@@ -249,7 +249,7 @@ public class MenuTests : GameTest, IClassFixture<OnlineServer> {
 	}
 
 	[Fact]
-	public void M8_MenuDressingRateMapMusicScalingAndButtonCooldown() {
+	public void MenuDressingRateMapMusicScalingAndButtonCooldown() {
 		Menu();
 		Assert.Equal(60, Application.targetFrameRate);
 		Assert.Null(GameObject.Find("FramerateController"));
@@ -272,7 +272,7 @@ public class MenuTests : GameTest, IClassFixture<OnlineServer> {
 	}
 
 	[Fact]
-	public void S1_MusicPlaysFadesToAnotherTrackFadesOutAndStopsByCallAndEvent() {
+	public void MusicPlaysFadesToAnotherTrackFadesOutAndStopsByCallAndEvent() {
 		Load("MainMenu");
 		MusicManager music = MusicManager.Instance;
 		GameManager.Instance.FireEventWithName("PlayMusic", "Impact Prelude");
@@ -298,7 +298,7 @@ public class MenuTests : GameTest, IClassFixture<OnlineServer> {
 	}
 
 	[Fact]
-	public void S1_EffectsKeepTheirOwnVolumeAfterEarlierOnesEnd() {
+	public void EffectsKeepTheirOwnVolumeAfterEarlierOnesEnd() {
 		Load("MainMenu");
 		MusicManager music = MusicManager.Instance;
 		music.PlayEffect("gruntsound", 0.2f);
@@ -311,7 +311,7 @@ public class MenuTests : GameTest, IClassFixture<OnlineServer> {
 	}
 
 	[Fact]
-	public void S2_KeyMMutesAndUnmutesAndALaterStartRemembersIt() {
+	public void KeyMMutesAndUnmutesAndALaterStartRemembersIt() {
 		Load("MainMenu");
 		Host.PressKey(KeyCode.M);
 		Host.RunFrames(1);
@@ -329,7 +329,7 @@ public class MenuTests : GameTest, IClassFixture<OnlineServer> {
 	}
 
 	[Fact]
-	public void L1_LeastCommonMultipleAndGreatestCommonDivisor() {
+	public void LeastCommonMultipleAndGreatestCommonDivisor() {
 		Assert.Equal(60, MathsUtility.LeastCommonMultiple(new[] { 4, 6, 10 }));
 		Assert.Equal(7, MathsUtility.LeastCommonMultiple(new[] { 7 }));
 		Assert.Equal(0, MathsUtility.LeastCommonMultiple(new int[0]));

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Playing a level (jobs P1–P7) through scene LevelPlayer_Promo, and the rules they rest on.</summary>
+/// <summary>Playing a level through scene LevelPlayer_Promo, and the rules they rest on.</summary>
 public class PlayTests : GameTest {
 	readonly EventRecorder events = new EventRecorder();
 
@@ -31,7 +31,7 @@ public class PlayTests : GameTest {
 	}
 
 	[Fact]
-	public void P1_TheChosenLevelLoadsWithItsBarThenPlayerMusicAndClockStart() {
+	public void TheChosenLevelLoadsWithItsBarThenPlayerMusicAndClockStart() {
 		LevelPlayer player = Play(2);
 		Assert.Contains("LoadingBar: slider 1.00", Screen("LoadingBar"));
 		Assert.Equal(LevelState.Playing, player.CurrentLevelState);
@@ -46,7 +46,7 @@ public class PlayTests : GameTest {
 	}
 
 	[Fact]
-	public void P1_AMissingLevelFileLeavesTheLoadingScreenWithoutAPlayer() {
+	public void AMissingLevelFileLeavesTheLoadingScreenWithoutAPlayer() {
 		LevelPlayer player = Play(5, 1);
 		Assert.Null(player.TiledLevel.LevelHash);
 		Assert.Null(player.ActivePlayerCharacter);
@@ -55,7 +55,7 @@ public class PlayTests : GameTest {
 	}
 
 	[Fact]
-	public void P2_AnExitWithTreasureLeftDoesNothingThenTheLastTreasureOpensTheWin() {
+	public void AnExitWithTreasureLeftDoesNothingThenTheLastTreasureOpensTheWin() {
 		LevelPlayer player = Play(0);
 		Walk("Horizontal", 1, 130);
 		Assert.Equal(2, events.Of("TreasurePickedUp").Length);
@@ -76,7 +76,7 @@ public class PlayTests : GameTest {
 	}
 
 	[Fact]
-	public void P3_TheSecondGuardSeesThePlayerAndTheLevelIsLost() {
+	public void TheSecondGuardSeesThePlayerAndTheLevelIsLost() {
 		LevelPlayer player = Play(2);
 		// The vision cone's fan reaches its last ray.
 		Mesh cone = All<FOVDetector>()[0].GetComponent<MeshFilter>().mesh;
@@ -94,7 +94,7 @@ public class PlayTests : GameTest {
 	}
 
 	[Fact]
-	public void P3_GodModeIgnoresPressurePlatesAndEachPlateCatchesOnce() {
+	public void GodModeIgnoresPressurePlatesAndEachPlateCatchesOnce() {
 		LevelPlayer player = Play(4);
 		Host.PressKey(KeyCode.C);
 		Walk("Horizontal", 1, 110);
@@ -104,7 +104,7 @@ public class PlayTests : GameTest {
 	}
 
 	[Fact]
-	public void P4_PauseStopsTheClockAndShowsThePanelResumeGoesOn() {
+	public void PauseStopsTheClockAndShowsThePanelResumeGoesOn() {
 		LevelPlayer player = Play(0);
 		Assert.True(Host.Click("PauseButton"));
 		Host.RunFrames(30);
@@ -121,7 +121,7 @@ public class PlayTests : GameTest {
 	}
 
 	[Fact]
-	public void P4_APauseDuringLoadingResumesIntoPlay() {
+	public void APauseDuringLoadingResumesIntoPlay() {
 		PlayerPrefs.SetInt("play_levelid", 0);
 		Load("LevelPlayer_Promo");
 		Assert.False(Host.Click("PauseButton"));
@@ -136,7 +136,7 @@ public class PlayTests : GameTest {
 	}
 
 	[Fact]
-	public void P5_StayingByTheKeyOpensBothItsDoors() {
+	public void StayingByTheKeyOpensBothItsDoors() {
 		Play(7);
 		SensorDoor[] doors = All<SensorDoor>();
 		Assert.Equal(2, doors.Length);
@@ -148,7 +148,7 @@ public class PlayTests : GameTest {
 	}
 
 	[Fact]
-	public void P5_LeavingTheKeyEarlyDrainsItsProgress() {
+	public void LeavingTheKeyEarlyDrainsItsProgress() {
 		Play(7);
 		DoorKey key = All<DoorKey>()[0];
 		Walk("Vertical", 1, 40);
@@ -170,7 +170,7 @@ public class PlayTests : GameTest {
 	}
 
 	[Fact]
-	public void P6_EnteringTheSafeShowsItsSequenceAndRightPressesCrackIt() {
+	public void EnteringTheSafeShowsItsSequenceAndRightPressesCrackIt() {
 		Play(8);
 		Walk("Horizontal", 1, 80);
 		Host.RunFrames(60);
@@ -188,7 +188,7 @@ public class PlayTests : GameTest {
 	}
 
 	[Fact]
-	public void P6_AWrongPressRestartsWithANewSequence() {
+	public void AWrongPressRestartsWithANewSequence() {
 		Play(8);
 		Walk("Horizontal", 1, 80);
 		Host.RunFrames(60);
@@ -209,7 +209,7 @@ public class PlayTests : GameTest {
 	}
 
 	[Fact]
-	public void P7_DashMeterFpsEditorButtonAndKeyPWins() {
+	public void DashMeterFpsEditorButtonAndKeyPWins() {
 		LevelPlayer player = Play(0);
 		Assert.Null(GameObject.Find("BackToEditorButton"));
 		Assert.Matches("FPS: label \"(59|60)\"", Screen("FPS"));
