@@ -104,29 +104,29 @@ public class BitStreamAnimation : MonoBehaviour {
 			// Leftover time, under one spawn interval, carries into the new quad's start position as a
 			// fraction of its flight, keeping spacing even when frames are long.
 			timer %= timeBetweenSpawn;
-			GameObject qm = GetQuadOrMakeNew();
-			bitQuads.Add(new GameObjectAndFloat(qm, timer / fullMovementTime));
+			GameObject quad = GetQuadOrMakeNew();
+			bitQuads.Add(new GameObjectAndFloat(quad, timer / fullMovementTime));
 			Material bitMaterial = bitMaterials[UnityEngine.Random.Range(0, bitMaterials.Length)];
-			qm.renderer.material = bitMaterial;
-			qm.renderer.material.SetTintColor(qm.renderer.material.GetTintColor().ColorWithAlpha(alpha));
+			quad.renderer.material = bitMaterial;
+			quad.renderer.material.SetTintColor(quad.renderer.material.GetTintColor().ColorWithAlpha(alpha));
 		}
 		
 		// set then clear animating quads
 		bitQuads.RemoveAll(
-			delegate(GameObjectAndFloat kvp) {
+			delegate(GameObjectAndFloat bitQuad) {
 				// shift distance
-				kvp.FloatVal += Time.deltaTime * (1 / fullMovementTime);
-				if (kvp.FloatVal >= 1) {
+				bitQuad.FloatVal += Time.deltaTime * (1 / fullMovementTime);
+				if (bitQuad.FloatVal >= 1) {
 					// disable, and pool if no longer being used
-					kvp.GameObj.SetActive(false);
-					spareBitQuads.Add(kvp);
+					bitQuad.GameObj.SetActive(false);
+					spareBitQuads.Add(bitQuad);
 					return true;
 				}
 				
-				kvp.GameObj.transform.position = Vector3.Lerp(
-					fromTransform.position, toTransform.position, kvp.FloatVal);
-				kvp.GameObj.transform.LookAt(cameraTrans.position);
-				kvp.GameObj.transform.up = cameraTrans.up; // face towards the camera
+				bitQuad.GameObj.transform.position = Vector3.Lerp(
+					fromTransform.position, toTransform.position, bitQuad.FloatVal);
+				bitQuad.GameObj.transform.LookAt(cameraTrans.position);
+				bitQuad.GameObj.transform.up = cameraTrans.up; // face towards the camera
 				return false;
 			});
 		lineRenderer.SetPosition(0, fromTransform.position);

@@ -67,8 +67,8 @@ public class CompetitionForm : MonoBehaviour, IGMEventListener {
 		var timeSpan = TimeSpan.FromSeconds(GameManager.Instance.ActiveLevelPlayer.WinTime);
 		var levelTime = timeSpan.TotalSeconds.ToString();
 
-		var comp = GameManager.Instance.ActiveLevelPlayer.ActivePlayerCharacter.GetComponent<LevelPathRecorder>();
-		if (comp == null) {
+		var pathRecorder = GameManager.Instance.ActiveLevelPlayer.ActivePlayerCharacter.GetComponent<LevelPathRecorder>();
+		if (pathRecorder == null) {
 			Debug.LogError("CompetitionForm: Can not submit time as no level path recorder was found.");
 			return;
 		}
@@ -85,7 +85,7 @@ public class CompetitionForm : MonoBehaviour, IGMEventListener {
 		wwwForm.AddField("form_leveltime", levelTime);
 		wwwForm.AddField("form_salt", salt);
 		wwwForm.AddField("form_hashed", hashedData);
-		wwwForm.AddBinaryData("form_levelpathblob", comp.GetByteArray());
+		wwwForm.AddBinaryData("form_levelpathblob", pathRecorder.GetByteArray());
 		
 		wwwRequest = new WWW(entryUrl, wwwForm);
 	}

@@ -27,9 +27,9 @@ public class DPICompensator : MonoBehaviour
 		}
 		
 		// Do some software design to see what size screen we have.
-		float screenHeight = Screen.height / Screen.dpi;
+		float screenHeightInches = Screen.height / Screen.dpi;
 
-		if (screenHeight < 3.0f || fakeSmallScreen) {
+		if (screenHeightInches < 3.0f || fakeSmallScreen) {
 			// OMG A SMALL SCREEN!? That's crazy. Let's scale everything down.
 			compensationFactor = 0.75f;
 			uiRoot.manualHeight = (int)(uiRoot.manualHeight * compensationFactor);

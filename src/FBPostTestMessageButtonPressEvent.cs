@@ -1,16 +1,16 @@
 using UnityEngine;
 
 public class FBPostTestMessageButtonPressEvent : MonoBehaviour {
-	private bool postScreenie;
+	private bool postMessagePending;
 	
 	public void OnClick() {
-		postScreenie = true;
+		postMessagePending = true;
 	}
 	
 	public void OnGUI() {
-		if (postScreenie) {
+		if (postMessagePending) {
 			UCFacebook.Instance.PostMessage("More testing for Master Thieves...");
-			postScreenie = false;
+			postMessagePending = false;
 		}
 	}
 }

@@ -123,9 +123,9 @@ public class HighScoreDisplay : MonoBehaviour, IGMEventListener {
 				nameLabels[i].text = entry.name;
 				timeLabels[i].text = entry.seconds.ToString("#####.##");
 				
-				bool it = (entry.fbId == UCFacebook.Instance.Id);
-				nameLabels[i].color = it ? highScorePlayerNameColour : highScoreOtherNameColour;
-				timeLabels[i].color = it ? highScorePlayerNameColour : highScoreOtherNameColour;
+				bool isPlayer = (entry.fbId == UCFacebook.Instance.Id);
+				nameLabels[i].color = isPlayer ? highScorePlayerNameColour : highScoreOtherNameColour;
+				timeLabels[i].color = isPlayer ? highScorePlayerNameColour : highScoreOtherNameColour;
 			} else {
 				nameLabels[i].text = string.Empty;
 				timeLabels[i].text = string.Empty;

@@ -270,7 +270,7 @@ public class LevelBoxGroup : MonoBehaviour, IGMEventListener
 			string desktopLevelsCompletedKey = "pack_level_completed_" + p;
 			// The stored value is the last completed level index, or -1 when none, so +1 gives the
 			// highest unlocked id; with nothing completed only level 0 is open.
-			int highestCompletedLevel = PlayerPrefs.GetInt(desktopLevelsCompletedKey, -1) + 1;
+			int highestUnlockedLevel = PlayerPrefs.GetInt(desktopLevelsCompletedKey, -1) + 1;
 			
 			if(!packEnabled)
 			{
@@ -291,9 +291,9 @@ public class LevelBoxGroup : MonoBehaviour, IGMEventListener
 				GameObject levelBoxObject = Object.Instantiate(levelBoxPrefab) as GameObject;
 				// Scale is saved and put back because reparenting changes localScale to keep world
 				// scale.
-				Vector3 origOrient = levelBoxObject.transform.localScale;
+				Vector3 origScale = levelBoxObject.transform.localScale;
 				levelBoxObject.transform.parent = levelBoxParent;
-				levelBoxObject.transform.localScale = origOrient;
+				levelBoxObject.transform.localScale = origScale;
 				levelBoxObject.transform.localPosition = Vector3.zero; // required to line up nicely, though I don't know why
 				// Names like "P1L03" make UIGrid's name sort order boxes by pack and then level.
 				levelBoxObject.name = "P" + packId + "L" + levelId.ToString("00");
@@ -302,7 +302,7 @@ public class LevelBoxGroup : MonoBehaviour, IGMEventListener
 				
 				if(levelBox != null)
 				{
-					bool levelUnlocked = levelCollection.Packs[p].Levels[l].Id <= highestCompletedLevel;
+					bool levelUnlocked = levelCollection.Packs[p].Levels[l].Id <= highestUnlockedLevel;
 					
 					if(!levelUnlocked || !packEnabled)
 					{

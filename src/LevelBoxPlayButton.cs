@@ -13,16 +13,16 @@ public class LevelBoxPlayButton : MonoBehaviour
   {
     for (Transform t = transform; t != null; t = t.parent)
     {
-      LevelBox _tLevelBox = t.GetComponent<LevelBox>();
-      LevelBoxGroup _tLevelBoxGroup = t.GetComponent<LevelBoxGroup>();
+      LevelBox foundLevelBox = t.GetComponent<LevelBox>();
+      LevelBoxGroup foundLevelBoxGroup = t.GetComponent<LevelBoxGroup>();
       
-      if (_tLevelBox != null)
+      if (foundLevelBox != null)
       {
-        levelBox = _tLevelBox;
+        levelBox = foundLevelBox;
       }
-      if (_tLevelBoxGroup != null)
+      if (foundLevelBoxGroup != null)
       {
-        levelBoxGroup = _tLevelBoxGroup;
+        levelBoxGroup = foundLevelBoxGroup;
       }
     }
   }

@@ -53,9 +53,9 @@ public class LevelInfoGUI : MonoBehaviour, IGMEventListener {
 			levelDescriptionLabel.text = descAsset.text;
 		}
 		
-		var Image = Resources.Load("igr_levels/TalvoLia"+id+"_img") as Texture2D;
-		if (Image != null) {
-			levelUITexture.mainTexture = Image;
+		var image = Resources.Load("igr_levels/TalvoLia"+id+"_img") as Texture2D;
+		if (image != null) {
+			levelUITexture.mainTexture = image;
 		}
 		
 		if (PlayerPrefs.HasKey("gui_level_name")) {

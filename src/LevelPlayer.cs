@@ -25,7 +25,7 @@ public class LevelPlayer : MonoBehaviour, IGMEventListener {
 	private bool godMode;
 	private float winTime = 0.0f;
 	private bool hasPostedLevelTimeToFacebook = false;
-	private bool hasReuqestedLevelTimeDownload = false;
+	private bool hasRequestedLevelTimeDownload = false;
 	
 	private int levelId = -1;
 	
@@ -45,7 +45,7 @@ public class LevelPlayer : MonoBehaviour, IGMEventListener {
 	
 	public bool HasRequestedLevelTimeDownload
 	{
-		get { return hasReuqestedLevelTimeDownload; }
+		get { return hasRequestedLevelTimeDownload; }
 	}
 
 	public int ActiveTreasures {
@@ -228,7 +228,7 @@ public class LevelPlayer : MonoBehaviour, IGMEventListener {
 			if(UCFacebook.Instance.LoggedIn)
 			{
 				LevelTimeDownloader.DownloadHighScoreList(this.TiledLevel.LevelHash, UCFacebook.Instance.Id, this.gameObject);
-				hasReuqestedLevelTimeDownload = true;
+				hasRequestedLevelTimeDownload = true;
 			}
         } else if(e.EventType == "PostedScoreToFacebook") {
 			hasPostedLevelTimeToFacebook = true;
@@ -382,7 +382,7 @@ public class LevelPlayer : MonoBehaviour, IGMEventListener {
 			Time.timeScale = 1;
 			// Entering Playing clears the upload and download flags for the new attempt.
 			hasPostedLevelTimeToFacebook = false;
-			hasReuqestedLevelTimeDownload = false;
+			hasRequestedLevelTimeDownload = false;
 			break;
 		case LevelState.Lost:
 			Time.timeScale = 1;

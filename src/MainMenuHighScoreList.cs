@@ -40,9 +40,9 @@ public class MainMenuHighScoreList : MonoBehaviour, IGMEventListener
 				nameLabels[i].text = entry.name;
 				timeLabels[i].text = entry.seconds.ToString("#####.##");
 				
-				bool it = (entry.fbId == UCFacebook.Instance.Id);
-				nameLabels[i].color = it ? highScorePlayerNameColour : highScoreOtherNameColour;
-				timeLabels[i].color = it ? highScorePlayerNameColour : highScoreOtherNameColour;
+				bool isPlayer = (entry.fbId == UCFacebook.Instance.Id);
+				nameLabels[i].color = isPlayer ? highScorePlayerNameColour : highScoreOtherNameColour;
+				timeLabels[i].color = isPlayer ? highScorePlayerNameColour : highScoreOtherNameColour;
 			}
 			else
 			{

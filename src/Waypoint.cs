@@ -103,31 +103,31 @@ public class Waypoint : MonoBehaviour, IListSelectable, ISelectEditable {
         float yPos = 120;
         float gap = 5;
         float height = 40;
-        float halfWidth = 5;
-        float width = (300 - halfWidth * 3) / 2;
+        float margin = 5;
+        float width = (300 - margin * 3) / 2;
         
-        GUI.Label(new Rect(halfWidth, yPos, width, height), "Transition Time:");
+        GUI.Label(new Rect(margin, yPos, width, height), "Transition Time:");
         // Transit time is derived from distance, so its field is shown read-only; GUI.enabled is
         // restored right after so later controls stay usable.
         GUI.enabled = false;
-        txtTimeInTransit.Draw(new Rect(halfWidth * 2 + width, yPos, width, height), ref roundedTimeToNextWaypoint);
+        txtTimeInTransit.Draw(new Rect(margin * 2 + width, yPos, width, height), ref roundedTimeToNextWaypoint);
         GUI.enabled = orgEnabled;
         yPos += gap + height;
-        GUI.Label(new Rect(halfWidth, yPos, width, height), "Idle Time:");
+        GUI.Label(new Rect(margin, yPos, width, height), "Idle Time:");
         // Idle time is clamped to 0..15; listeners are only told when the field reports a change.
-        if (txtTimeStanding.Draw(new Rect(halfWidth * 2 + width, yPos, width, height), ref timeStandingAtWaypoint, NumberTextField.Clamp(0, 15))) {
+        if (txtTimeStanding.Draw(new Rect(margin * 2 + width, yPos, width, height), ref timeStandingAtWaypoint, NumberTextField.Clamp(0, 15))) {
             CallWaypointChanged();
         }
         yPos += gap + height;
         
-        if (GUI.Button(new Rect(halfWidth, yPos, 300-halfWidth*2, height), "Select Next Waypoint")){
+        if (GUI.Button(new Rect(margin, yPos, 300-margin*2, height), "Select Next Waypoint")){
             if (nextWaypoint != null) {
                 changeSelectionDelegate(nextWaypoint);
             }
         }
         yPos += gap + height;
         
-        if (GUI.Button(new Rect(halfWidth, yPos, 300-halfWidth*2, height), "Insert Waypoint After")) {
+        if (GUI.Button(new Rect(margin, yPos, 300-margin*2, height), "Insert Waypoint After")) {
             Waypoint wp = levelEditor.AddWaypoint();
             if (wp != null) {
                 // The new waypoint is linked into the owner's patrol and parented under the
@@ -144,17 +144,17 @@ public class Waypoint : MonoBehaviour, IListSelectable, ISelectEditable {
         }
         yPos += gap + height;
 
-        if (GUI.Button(new Rect(halfWidth, yPos, 300 - halfWidth * 2, height), "Select Waypoint Owner")) {
+        if (GUI.Button(new Rect(margin, yPos, 300 - margin * 2, height), "Select Waypoint Owner")) {
             changeSelectionDelegate((ISelectEditable)waypointOwner);
         }
         yPos += gap + height;
 
-        if (GUI.Button(new Rect(halfWidth, yPos, 300 - halfWidth * 2, height), "Deselect Waypoint")) {
+        if (GUI.Button(new Rect(margin, yPos, 300 - margin * 2, height), "Deselect Waypoint")) {
             changeSelectionDelegate(null);
         }
         yPos += gap + height;
 
-        if (GUI.Button(new Rect(halfWidth, yPos, 300-halfWidth*2, height), "Delete Waypoint")){
+        if (GUI.Button(new Rect(margin, yPos, 300-margin*2, height), "Delete Waypoint")){
             if (waypointOwner != null) {
                 waypointOwner.GetPatrol().RemoveWaypoint(this);
             }
