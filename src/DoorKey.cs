@@ -158,23 +158,21 @@ public class DoorKey : MonoBehaviour, IGMEventListener, IResettable, ISaveRestor
 				// timer reaches its limit, and the duration is capped so it never goes beyond.
 				if (secondsWithinRange >= SecondsToSteal) {
 					HasBeenStolen = true;
-					UpdateParticleRenderering();
+					UpdateParticleRendering();
 					GameManager.Instance.FireEventWithName(DOOR_KEY_ACQUIRED_EVENT, new System.Object[] {this});
 					PlaySuccessAudio();
 					doorKeyTimerRenderer.material.SetFloat("_Cutoff", 1.0f);
 				}
 			
-				float secTemp = SecondsWithinRange + Time.deltaTime;
-				SecondsWithinRange = Mathf.Min(secTemp, SecondsToSteal);	
+				SecondsWithinRange = Mathf.Min(SecondsWithinRange + Time.deltaTime, SecondsToSteal);	
 				
 				// Each frame's fade-in is capped at 0.1, so a long frame cannot jump the stream to
 				// full brightness.
 				bitStreamAnimation.Alpha += Mathf.Min(5 * Time.deltaTime, 0.1f);
 			} else {
-				float secTemp = SecondsWithinRange - Time.deltaTime;
 				// Leaving the range drains progress at the same rate it was gained, never below
 				// zero.
-				SecondsWithinRange = Mathf.Max(secTemp, 0);
+				SecondsWithinRange = Mathf.Max(SecondsWithinRange - Time.deltaTime, 0);
 				
 				bitStreamAnimation.Alpha -= 5 * Time.deltaTime;
 			}
@@ -208,7 +206,7 @@ public class DoorKey : MonoBehaviour, IGMEventListener, IResettable, ISaveRestor
 			// Needs a PlayerCharacter on the player-layer collider; without one this line throws.
 			bitStreamAnimation.toTransform = playerCharacter.satchelTransform;
 			
-			UpdateParticleRenderering();
+			UpdateParticleRendering();
 			
 			if (!HasBeenStolen) {
 				PlaySniffingAudio();
@@ -225,7 +223,7 @@ public class DoorKey : MonoBehaviour, IGMEventListener, IResettable, ISaveRestor
 	public void OnTriggerExit(Collider other) {
 		if (other.gameObject.layer == LayerMask.NameToLayer("Player")) {
 			playerWithinRange = false;
-			UpdateParticleRenderering();
+			UpdateParticleRendering();
 			
 			if (!HasBeenStolen) {
 				PlayFailureAudio();
@@ -233,7 +231,7 @@ public class DoorKey : MonoBehaviour, IGMEventListener, IResettable, ISaveRestor
 		}
 	}
 	
-	private void UpdateParticleRenderering() {
+	private void UpdateParticleRendering() {
 	}
 	
 	private float GetTimeRemaining() {
@@ -308,7 +306,7 @@ public class DoorKey : MonoBehaviour, IGMEventListener, IResettable, ISaveRestor
 		HasBeenStolen = false;
 		
 		doorKeyMeshRenderer.material.color = KeyColor;
-		UpdateParticleRenderering();
+		UpdateParticleRendering();
 		
 		bitStreamAnimation.Alpha = 0;
 		

@@ -195,7 +195,7 @@ public class UCFacebook : MonoBehaviour
 		
 		// ReadPixels copies from the active render target, so this must run after rendering has
 		// finished for the frame.
-		Texture2D tex = new Texture2D((int)Screen.width, (int)Screen.height, UnityEngine.TextureFormat.RGB24, false);
+		Texture2D tex = new Texture2D(Screen.width, Screen.height, UnityEngine.TextureFormat.RGB24, false);
 		tex.ReadPixels(new Rect(0,0,Screen.width,Screen.height), 0,0, false);
 
 		JPGEncoder encoder = new JPGEncoder(tex, 75);

@@ -65,7 +65,6 @@ public class WaypointRenderer : MonoBehaviour, IGMEventListener {
 			// from cached maps rather than recomputed from the patrols.
 			foreach (KeyValuePair<Vector2, List<Waypoint>> entry in tileToWaypointMap) {
 				
-				Vector2 currentKey = entry.Key;
 				List<Waypoint> currentValue = entry.Value;
 				
 				// An entry emptied by a waypoint deletion stays in the map with Count 0 and falls
@@ -75,19 +74,18 @@ public class WaypointRenderer : MonoBehaviour, IGMEventListener {
 				} else {
 					// Draw as a circle around the waypoint
 					
-					// Calculate the degree offset for each number
+					// Calculate the angle offset for each number
 					float rotationSlice = (2*Mathf.PI) / currentValue.Count;
-					// Despite the name this value is in radians, because Mathf.Cos and Mathf.Sin
-					// take radians. With 4 labels on a tile the slice is PI/2, giving angles 0,
-					// PI/2, PI and 3PI/2.
-					float currentRotationDegrees = 0;
+					// In radians, because Mathf.Cos and Mathf.Sin take radians. With 4 labels on a
+					// tile the slice is PI/2, giving angles 0, PI/2, PI and 3PI/2.
+					float currentRotationRadians = 0;
 		
 					// Draw Based on Ordering
 					for (int i = 0; i < currentValue.Count; ++i) {
 						// Stacked labels sit 0.25 world units from the waypoint so their numbers
 						// do not overlap.
-						DrawWaypointLabel(currentValue[i], currentRotationDegrees, 0.25f);
-						currentRotationDegrees += rotationSlice;
+						DrawWaypointLabel(currentValue[i], currentRotationRadians, 0.25f);
+						currentRotationRadians += rotationSlice;
 					}
 				}
 			}
@@ -201,17 +199,17 @@ public class WaypointRenderer : MonoBehaviour, IGMEventListener {
 		int n = patrolToLineRendererMap.Keys.Count;
 		// One colour is generated per patrol and handed out in dictionary enumeration order.
 		Color[] colors = UniqueColorGenerator.GenerateNUniqueColors(n);
-		int lastColorIdx = 0;
+		int colorIdx = 0;
 
 		foreach (KeyValuePair<Patrol, LineRenderer> entry in patrolToLineRendererMap) {
 			
 			Patrol currentKey = entry.Key;
 			LineRenderer currentValue = entry.Value;
 			
-			currentValue.SetColors(colors[lastColorIdx], colors[lastColorIdx]);
-			patrolToColorMap[currentKey] = colors[lastColorIdx];
+			currentValue.SetColors(colors[colorIdx], colors[colorIdx]);
+			patrolToColorMap[currentKey] = colors[colorIdx];
 			
-			lastColorIdx++;
+			colorIdx++;
 		}
 	}
 
@@ -240,7 +238,7 @@ public class WaypointRenderer : MonoBehaviour, IGMEventListener {
 	}
 	
 	private void AddWaypointToTileToWaypointMap(Waypoint waypoint) {
-		List<Waypoint> ll;
+		List<Waypoint> list;
 		
 		// This local is not read in this method.
 		Patrol patrol = waypoint.waypointOwner.GetPatrol();
@@ -249,14 +247,14 @@ public class WaypointRenderer : MonoBehaviour, IGMEventListener {
 		if (tileToWaypointMap.ContainsKey(key)) {
 			
 			// Just call add
-			ll = tileToWaypointMap[key];
-	        ll.Add(waypoint);
+			list = tileToWaypointMap[key];
+	        list.Add(waypoint);
 
 		} else {
 			
-			ll = new List<Waypoint>();
-	        ll.Add(waypoint);      
-	        tileToWaypointMap[key] = ll;	
+			list = new List<Waypoint>();
+	        list.Add(waypoint);      
+	        tileToWaypointMap[key] = list;	
 		}
 	}
 	
@@ -275,35 +273,35 @@ public class WaypointRenderer : MonoBehaviour, IGMEventListener {
 		DrawWaypointLabel(waypoint, false, 0, 0);
 	}
 	
-	private void DrawWaypointLabel(Waypoint waypoint, float offsetDegrees, float offsetDistance) {	
-		DrawWaypointLabel(waypoint, true, offsetDegrees, offsetDistance);
+	private void DrawWaypointLabel(Waypoint waypoint, float offsetRadians, float offsetDistance) {	
+		DrawWaypointLabel(waypoint, true, offsetRadians, offsetDistance);
 	}
 	
-	private void DrawWaypointLabel(Waypoint waypoint, bool drawAtOffset, float offsetDegrees, float offsetDistance) {
+	private void DrawWaypointLabel(Waypoint waypoint, bool drawAtOffset, float offsetRadians, float offsetDistance) {
 		
 		// This will draw the unique index for the Waypoints
 		GUIContent content = new GUIContent(waypoint.order.ToString());
 		Vector2 size = guiSkin.label.CalcSize(content);
 		Camera camera = Camera.main;
 		
-		Vector2 worldPt;
+		Vector2 screenPt;
 		
 		if (drawAtOffset) {
 			// The offset is applied in the world XZ plane before projection, so label spacing
 			// scales with camera distance.
-			worldPt = camera.WorldToScreenPoint(waypoint.transform.position + new Vector3 (offsetDistance * Mathf.Cos(offsetDegrees), 0, offsetDistance *  Mathf.Sin(offsetDegrees)));
+			screenPt = camera.WorldToScreenPoint(waypoint.transform.position + new Vector3 (offsetDistance * Mathf.Cos(offsetRadians), 0, offsetDistance *  Mathf.Sin(offsetRadians)));
 		} else {
-			worldPt = camera.WorldToScreenPoint(waypoint.transform.position);
+			screenPt = camera.WorldToScreenPoint(waypoint.transform.position);
 		}
 		
 		// WorldToScreenPoint has its origin at the bottom-left while GUI has its origin at the
 		// top-left, so y is flipped here.
-		worldPt.y = Screen.height - worldPt.y;
+		screenPt.y = Screen.height - screenPt.y;
 		// The rectangle is centred on the projected point using the label's measured size.
-		Rect r2 = new Rect(worldPt.x - (size.x/2), worldPt.y - (size.y/2), size.x, size.y);
+		Rect labelRect = new Rect(screenPt.x - (size.x/2), screenPt.y - (size.y/2), size.x, size.y);
 		
 		Color c = patrolToColorMap[waypoint.waypointOwner.GetPatrol()];
 
-		MasterThiefUtility.DrawContentWithStroke(content, r2, guiSkin.label, c, Color.black);
+		MasterThiefUtility.DrawContentWithStroke(content, labelRect, guiSkin.label, c, Color.black);
 	}
 }
