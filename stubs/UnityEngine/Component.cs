@@ -28,14 +28,14 @@ namespace UnityEngine
 
 	public class Behaviour : Component
 	{
-		internal bool enabled0 = true, held, awoken, live, started;
+		internal bool enabledRaw = true, held, awoken, live, started;
 
 		public bool enabled
 		{
-			get { return enabled0; }
+			get { return enabledRaw; }
 			set {
-				if (enabled0 == value) return;
-				enabled0 = value;
+				if (enabledRaw == value) return;
+				enabledRaw = value;
 				Host.Refresh(this);
 			}
 		}

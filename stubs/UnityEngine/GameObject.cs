@@ -10,7 +10,7 @@ namespace UnityEngine
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
-		internal bool activeSelf0 = true, prefab, keep;
+		internal bool activeSelfRaw = true, prefab, keep;
 		Transform trans;
 		public int layer;
 
@@ -26,18 +26,18 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return trans; } }
-		public bool activeSelf { get { return activeSelf0; } }
+		public bool activeSelf { get { return activeSelfRaw; } }
 		public bool activeInHierarchy
 		{
-			get { return activeSelf0 && (trans.parent0 == null || trans.parent0.gameObject.activeInHierarchy); }
+			get { return activeSelfRaw && (trans.parentRaw == null || trans.parentRaw.gameObject.activeInHierarchy); }
 		}
 		// Obsolete alias: reads the state in the hierarchy, sets like SetActive.
 		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
 		public void SetActive(bool value)
 		{
-			if (activeSelf0 == value) return;
-			activeSelf0 = value;
+			if (activeSelfRaw == value) return;
+			activeSelfRaw = value;
 			Host.Refresh(this);
 		}
 
@@ -56,7 +56,7 @@ namespace UnityEngine
 				return (Component)Activator.CreateInstance(t, true);
 			// No constructor runs, so a behaviour's enabled flag is set by hand.
 			Component c = (Component)RuntimeHelpers.GetUninitializedObject(t);
-			if (c is Behaviour b) b.enabled0 = true;
+			if (c is Behaviour b) b.enabledRaw = true;
 			return c;
 		}
 
@@ -128,7 +128,7 @@ namespace UnityEngine
 		{
 			string[] parts = name.Trim('/').Split('/');
 			foreach (GameObject go in Host.objects.ToArray()) {
-				if (go.destroyed || !go.activeInHierarchy || go.name != parts[0] || (name.StartsWith("/") && go.trans.parent0 != null)) continue;
+				if (go.destroyed || !go.activeInHierarchy || go.name != parts[0] || (name.StartsWith("/") && go.trans.parentRaw != null)) continue;
 				Transform t = go.trans;
 				for (int i = 1; i < parts.Length && t != null; i++) t = t.Find(parts[i]);
 				if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;

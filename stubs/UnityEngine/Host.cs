@@ -35,7 +35,7 @@ namespace UnityEngine
 
 		public static void RegisterPrefab(string resourcePath, GameObject prefab)
 		{
-			if (prefab.transform.parent0 != null) prefab.transform.SetParentRaw(null);
+			if (prefab.transform.parentRaw != null) prefab.transform.SetParentRaw(null);
 			MarkPrefab(prefab);
 			prefabs[resourcePath] = prefab;
 		}
@@ -113,7 +113,7 @@ namespace UnityEngine
 		{
 			if (Resetting != null) Resetting();
 			foreach (GameObject go in objects.ToArray())
-				if (go.transform.parent0 == null) DestroyNow(go);
+				if (go.transform.parentRaw == null) DestroyNow(go);
 			objects.Clear();
 			pendingDestroys.Clear();
 			heldList.Clear();
@@ -147,7 +147,7 @@ namespace UnityEngine
 			}
 			pendingLevel = null;
 			foreach (GameObject go in objects.ToArray())
-				if (go.transform.parent0 == null && !go.keep) DestroyNow(go);
+				if (go.transform.parentRaw == null && !go.keep) DestroyNow(go);
 			pendingDestroys.RemoveAll(p => !Object.Alive(p.Key));
 			Time.timeSinceLevelLoad = 0;
 			Application.loadedLevelName = name;
@@ -239,7 +239,7 @@ namespace UnityEngine
 				b.awoken = true;
 				Send(b, "Awake", null);
 			}
-			bool want = b.awoken && b.enabled0 && !b.destroyed && b.go.activeInHierarchy;
+			bool want = b.awoken && b.enabledRaw && !b.destroyed && b.go.activeInHierarchy;
 			if (want && !b.live) {
 				b.live = true;
 				Send(b, "OnEnable", null);

@@ -97,7 +97,7 @@ namespace UnityEngine
 		{
 			var go = new GameObject(src.name);
 			go.layer = src.layer;
-			go.activeSelf0 = src.activeSelf;
+			go.activeSelfRaw = src.activeSelf;
 			map[src] = go;
 			map[src.transform] = go.transform;
 			Transform t = go.transform, st = src.transform;
@@ -122,7 +122,7 @@ namespace UnityEngine
 		// references into the copied hierarchy pointing to the copies, arrays and lists copied.
 		static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
 		{
-			if (from is Behaviour) ((Behaviour)to).enabled0 = ((Behaviour)from).enabled0;
+			if (from is Behaviour) ((Behaviour)to).enabledRaw = ((Behaviour)from).enabledRaw;
 			bool stub = from.GetType().Assembly == typeof(Object).Assembly;
 			for (Type t = from.GetType(); t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour); t = t.BaseType) {
 				bool ownStub = t.Assembly == typeof(Object).Assembly;

@@ -6,7 +6,7 @@ namespace UnityEngine
 {
 	public class Transform : Component
 	{
-		internal Transform parent0;
+		internal Transform parentRaw;
 		internal readonly List<Transform> children = new List<Transform>();
 		public Vector3 localPosition;
 		public Quaternion localRotation = Quaternion.identity;
@@ -16,19 +16,19 @@ namespace UnityEngine
 
 		public Vector3 position
 		{
-			get { return parent0 == null ? localPosition : parent0.position + localPosition; }
-			set { localPosition = parent0 == null ? value : value - parent0.position; }
+			get { return parentRaw == null ? localPosition : parentRaw.position + localPosition; }
+			set { localPosition = parentRaw == null ? value : value - parentRaw.position; }
 		}
 
 		public Quaternion rotation
 		{
-			get { return parent0 == null ? localRotation : parent0.rotation * localRotation; }
-			set { localRotation = parent0 == null ? value : Quaternion.Inverse(parent0.rotation) * value; }
+			get { return parentRaw == null ? localRotation : parentRaw.rotation * localRotation; }
+			set { localRotation = parentRaw == null ? value : Quaternion.Inverse(parentRaw.rotation) * value; }
 		}
 
 		public Vector3 lossyScale
 		{
-			get { return parent0 == null ? localScale : Vector3.Scale(parent0.lossyScale, localScale); }
+			get { return parentRaw == null ? localScale : Vector3.Scale(parentRaw.lossyScale, localScale); }
 		}
 
 		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
@@ -55,10 +55,10 @@ namespace UnityEngine
 		// Setting the parent keeps the world position and scale, as Unity does.
 		public Transform parent
 		{
-			get { return parent0; }
+			get { return parentRaw; }
 			set {
-				if (value == parent0) return;
-				for (Transform t = value; t != null; t = t.parent0)
+				if (value == parentRaw) return;
+				for (Transform t = value; t != null; t = t.parentRaw)
 					if (t == this) { Debug.LogError("Cannot parent " + name + " under itself"); return; }
 				Vector3 pos = position, scale = lossyScale;
 				Quaternion rot = rotation;
@@ -77,17 +77,17 @@ namespace UnityEngine
 
 		internal void SetParentRaw(Transform p)
 		{
-			if (parent0 != null) parent0.children.Remove(this);
-			parent0 = p;
+			if (parentRaw != null) parentRaw.children.Remove(this);
+			parentRaw = p;
 			if (p != null) p.children.Add(this);
 		}
 
-		public Transform root { get { return parent0 == null ? this : parent0.root; } }
+		public Transform root { get { return parentRaw == null ? this : parentRaw.root; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 		public bool IsChildOf(Transform p)
 		{
-			for (Transform t = this; t != null; t = t.parent0) if (t == p) return true;
+			for (Transform t = this; t != null; t = t.parentRaw) if (t == p) return true;
 			return false;
 		}
 
