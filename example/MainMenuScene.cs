@@ -235,9 +235,9 @@ public static class MainMenuScene {
 		OpenButton(info.gameObject, "Button (Level Info Back)", "Back", top);
 
 		// Instructions: three pages in a centred panel, paged by "Joy1 Axis 1".
-		GameObject help1 = Obj("Instructions", help.gameObject);
-		help1.AddComponent<InstructionsBoxGroup>();
-		GameObject helpPanel = Obj("InstructionsPanel", help1);
+		GameObject instructions = Obj("Instructions", help.gameObject);
+		instructions.AddComponent<InstructionsBoxGroup>();
+		GameObject helpPanel = Obj("InstructionsPanel", instructions);
 		helpPanel.AddComponent<UIPanel>().clipRange = new Vector4(0, 0, 600, 400);
 		helpPanel.AddComponent<UIDraggablePanel>();
 		GameObject helpGrid = Obj("InstructionsGrid", helpPanel);

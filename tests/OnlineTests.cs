@@ -48,11 +48,9 @@ public class OnlineTests : GameTest, IClassFixture<OnlineServer>, IDisposable {
 	// The entry LevelPathPlayer replays (fixed in it), and an address with no server behind it.
 	const string GhostEmail = "tester@games.example", GhostLevel = "F7C898DE3F034B59A6BAAD7CA712BCBE";
 	const string NoServer = "http://127.0.0.1:9";
-	readonly OnlineServer server;
 	readonly EventRecorder events = new EventRecorder();
 
 	public OnlineTests(OnlineServer server) {
-		this.server = server;
 		Environment.SetEnvironmentVariable("WEB_SERVICES_URL", server.Url);
 	}
 
