@@ -267,7 +267,7 @@ public class FOVDetector : MonoBehaviour {
 		float stime = nfmod(Time.time, 63f);
 
 		// pseudorandom (for repetition) "velocity"
-		Vector2 offsetVelo = stime * new Vector2(0.11111111f, 0.14285715f);
+		Vector2 offsetVelo = stime * new Vector2(1f / 9f, 1f / 7f);
 
 		// pseudorandom "smear cycle" (minimal range)
 		offsetVelo = new Vector2(nfmod(offsetVelo.x, 1f), nfmod(offsetVelo.y, 1f));
